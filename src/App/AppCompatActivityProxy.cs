@@ -5,7 +5,6 @@ using Android.Views;
 using Android.OS;
 using Android.Content;
 using Android.Util;
-using Android.Views.Accessibility;
 using Android.Content.Res;
 using Android.Net;
 using Android.Content.PM;
@@ -16,14 +15,11 @@ using Android.Runtime;
 using Android.Graphics.Drawables.Shapes;
 using Android.Media;
 using Java.Lang;
-using Java.Util.Concurrent;
 using Android.Support.V7.App;
 using Android.Support.V7.View;
 using Android.Hardware;
 using Android.Support.V7.Widget;
-using Android.Support.V4.View.Accessibility;
 using Android.Support.V4.App;
-using Android.Telecom;
 
 namespace Universal.Android.App
 {

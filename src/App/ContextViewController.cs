@@ -6,9 +6,6 @@ using Android.Widget;
 using Android.App;
 using Android.Support.V7.Widget;
 using Android.Support.Design.Widget;
-using Android.Support.V7.Widget.Helper;
-using Android.Support.V4.Widget;
-using Android.Support.V4.View;
 using Android.Support.V4.App;
 
 namespace Universal.Android.App

@@ -1,7 +1,6 @@
 using System;
 
 using Android.Content;
-using Android.Renderscripts;
 using Android.Runtime;
 using Android.Util;
 using Android.Views;

@@ -2,7 +2,6 @@ namespace Universal.Android.Widget
 {
     using System;
     using System.IO;
-    using global::Android.Annotation;
     using global::Android.App;
     using global::Android.Content;
     using global::Android.Database;
@@ -13,7 +12,6 @@ namespace Universal.Android.Widget
     using global::Android.Support.V4.Content;
     using global::Android.Util;
     using global::Android.Views;
-    using global::Android.Webkit;
     using global::Android.Widget;
     using Universal.Common;
     using Universal.Common.Extensions;

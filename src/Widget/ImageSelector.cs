@@ -20,8 +20,10 @@ using Universal.Android.Extensions;
 using static Android.Manifest;
 using static Android.OS.Environment;
 
+using Activity = Android.App.Activity;
 using APIPermission = Android.Content.PM.Permission;
 using File = Java.IO.File;
+using Orientation = Android.Widget.Orientation;
 
 namespace Universal.Android.Widget
 {

@@ -7,7 +7,6 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using Universal.Android.Extensions;
-using Universal.Common.Collections.Generic;
 using Universal.Common.Mathematics;
 using System;
 

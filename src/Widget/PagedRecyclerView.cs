@@ -11,6 +11,8 @@ using Android.Content.Res;
 
 namespace Universal.Android.Widget
 {
+    using RecyclerView = global::Android.Support.V7.Widget.RecyclerView;
+
     /// <summary>
     /// Horizontal list that shows a fixed list of Views one page at a time and snaps to the nearest
     /// page when the finger lifts.

@@ -6,9 +6,7 @@ using Android.Content;
 using Android.Runtime;
 using Android.Util;
 
-using Android.Support.V4.Widget;
 using Android.Support.V4.Content;
-using Android.Support.V4.View;
 using Android.Support.Constraints;
 using Android.Views;
 using Android.Widget;

@@ -1,0 +1,53 @@
+// Stand-in for the Android platform: property animators (Android.Animation); they run to their end state at once.
+using System;
+using System.Collections.Generic;
+using Android.Runtime;
+
+namespace Android.Animation
+{
+    public interface ITimeInterpolator : IJavaObject { float GetInterpolation(float input); }
+
+    public abstract class Animator : Java.Lang.Object
+    {
+        public interface IAnimatorListener : IJavaObject
+        {
+            void OnAnimationStart(Animator animation);
+            void OnAnimationEnd(Animator animation);
+            void OnAnimationCancel(Animator animation);
+            void OnAnimationRepeat(Animator animation);
+        }
+        public interface IAnimatorPauseListener : IJavaObject
+        {
+            void OnAnimationPause(Animator animation);
+            void OnAnimationResume(Animator animation);
+        }
+        protected readonly List<IAnimatorListener> listeners = new List<IAnimatorListener>();
+        protected Animator() { }
+        protected Animator(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        public virtual long Duration { get; set; } = 300;
+        public void AddListener(IAnimatorListener listener) => listeners.Add(listener);
+        public void RemoveListener(IAnimatorListener listener) => listeners.Remove(listener);
+        public virtual void Start()
+        {
+            foreach (var l in listeners.ToArray()) l.OnAnimationStart(this);
+            foreach (var l in listeners.ToArray()) l.OnAnimationEnd(this);
+        }
+    }
+
+    public class ValueAnimator : Animator
+    {
+        public ValueAnimator() { }
+    }
+
+    public abstract class AnimatorListenerAdapter : Java.Lang.Object, Animator.IAnimatorListener, Animator.IAnimatorPauseListener
+    {
+        protected AnimatorListenerAdapter() { }
+        protected AnimatorListenerAdapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        public virtual void OnAnimationCancel(Animator animation) { }
+        public virtual void OnAnimationEnd(Animator animation) { }
+        public virtual void OnAnimationPause(Animator animation) { }
+        public virtual void OnAnimationRepeat(Animator animation) { }
+        public virtual void OnAnimationResume(Animator animation) { }
+        public virtual void OnAnimationStart(Animator animation) { }
+    }
+}

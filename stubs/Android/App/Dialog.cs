@@ -1,0 +1,181 @@
+// Stand-in for the Android platform: Dialog (shown through the window manager), AlertDialog, DatePickerDialog, TimePickerDialog.
+using System;
+using System.Collections.Generic;
+using Android.Content;
+using Android.OS;
+using Android.Views;
+using Android.Widget;
+
+namespace Android.Content
+{
+    public interface IDialogInterface : Android.Runtime.IJavaObject { void Cancel(); void Dismiss(); }
+    public interface IDialogInterfaceOnCancelListener : Android.Runtime.IJavaObject { void OnCancel(IDialogInterface dialog); }
+    public interface IDialogInterfaceOnDismissListener : Android.Runtime.IJavaObject { void OnDismiss(IDialogInterface dialog); }
+    public interface IDialogInterfaceOnClickListener : Android.Runtime.IJavaObject { void OnClick(IDialogInterface dialog, int which); }
+    public enum DialogButtonType { Positive = -1, Negative = -2, Neutral = -3 }
+    public class DialogClickEventArgs : EventArgs
+    {
+        public DialogClickEventArgs(int which) { Which = which; }
+        public int Which { get; }
+    }
+}
+
+namespace Android.App
+{
+    public class Dialog : Java.Lang.Object, IDialogInterface
+    {
+        readonly FrameLayout content;
+        IDialogInterfaceOnDismissListener dismissListener;
+        IDialogInterfaceOnCancelListener cancelListener;
+        bool created, added;
+
+        public Dialog(Context context) : this(context, 0) { }
+        public Dialog(Context context, int themeResId)
+        {
+            Context = context;
+            content = new FrameLayout(context) { Id = Android.Resource.Id.Content };
+        }
+        public Context Context { get; }
+        public bool IsShowing { get; private set; }
+        public bool Cancelable { get; private set; } = true;
+        public string Title { get; private set; }
+        public event EventHandler DismissEvent, CancelEvent, ShowEvent;
+
+        public void SetTitle(string title) => Title = title;
+        public void SetCancelable(bool flag) => Cancelable = flag;
+        public void SetCanceledOnTouchOutside(bool cancel) { }
+        public void SetOnDismissListener(IDialogInterfaceOnDismissListener listener) => dismissListener = listener;
+        public void SetOnCancelListener(IDialogInterfaceOnCancelListener listener) => cancelListener = listener;
+        public virtual void SetContentView(int layoutResID) { content.RemoveAllViews(); LayoutInflater.From(Context).Inflate(layoutResID, content, true); }
+        public virtual void SetContentView(View view) { content.RemoveAllViews(); content.AddView(view); }
+        public View FindViewById(int id) => content.FindViewById(id);
+        public T FindViewById<T>(int id) where T : View => content.FindViewById<T>(id);
+
+        protected virtual void OnCreate(Bundle savedInstanceState) { }
+        protected virtual void OnStart() { }
+        protected virtual void OnStop() { }
+        public virtual void OnBackPressed() { if (Cancelable) Cancel(); }
+
+        IWindowManager WindowManager => (IWindowManager)Context.GetSystemService(Context.WindowService);
+
+        public virtual void Show()
+        {
+            if (IsShowing) return;
+            if (!created) { created = true; OnCreate(null); }
+            OnStart();
+            if (!added) { WindowManager.AddView(content, new WindowManagerLayoutParams(-1, -2)); added = true; }
+            content.Visibility = ViewStates.Visible;
+            IsShowing = true;
+            ShowEvent?.Invoke(this, EventArgs.Empty);
+        }
+        public void Hide() { if (added) content.Visibility = ViewStates.Gone; }
+        public virtual void Dismiss()
+        {
+            if (!IsShowing) return;
+            if (added) { WindowManager.RemoveView(content); added = false; }
+            IsShowing = false;
+            OnStop();
+            DismissEvent?.Invoke(this, EventArgs.Empty);
+            dismissListener?.OnDismiss(this);
+        }
+        public virtual void Cancel()
+        {
+            CancelEvent?.Invoke(this, EventArgs.Empty);
+            cancelListener?.OnCancel(this);
+            Dismiss();
+        }
+    }
+
+    public class AlertDialog : Dialog
+    {
+        readonly Dictionary<int, (string Text, EventHandler<DialogClickEventArgs> Handler)> buttons = new();
+        readonly Dictionary<int, Button> views = new();
+        View custom;
+        string message;
+
+        protected AlertDialog(Context context) : base(context) { }
+        public void SetMessage(string message) => this.message = message;
+        public void SetView(View view) => custom = view;
+        public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) => buttons[whichButton] = (text, handler);
+        public Button GetButton(int whichButton) => views.TryGetValue(whichButton, out var b) ? b : null;
+
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            var panel = new LinearLayout(Context) { Orientation = Orientation.Vertical };
+            if (Title != null) panel.AddView(new TextView(Context) { Id = Android.Resource.Id.Title, Text = Title });
+            if (message != null) panel.AddView(new TextView(Context) { Id = Android.Resource.Id.Message, Text = message });
+            if (custom != null) panel.AddView(custom);
+            var bar = new LinearLayout(Context) { Orientation = Orientation.Horizontal };
+            foreach (var which in new[] { (int)DialogButtonType.Neutral, (int)DialogButtonType.Negative, (int)DialogButtonType.Positive })
+            {
+                if (!buttons.TryGetValue(which, out var def)) continue;
+                var b = new Button(Context) { Id = Android.Resource.Id.Button1 - 1 - which, Text = def.Text };
+                b.Click += (s, e) => { def.Handler?.Invoke(this, new DialogClickEventArgs(which)); Dismiss(); };
+                views[which] = b;
+                bar.AddView(b);
+            }
+            panel.AddView(bar);
+            SetContentView(panel);
+        }
+    }
+
+    public class DatePickerDialog : AlertDialog
+    {
+        public interface IOnDateSetListener : Android.Runtime.IJavaObject { void OnDateSet(DatePicker view, int year, int month, int dayOfMonth); }
+        public class DateSetEventArgs : EventArgs
+        {
+            public DateSetEventArgs(DatePicker view, int year, int monthOfYear, int dayOfMonth) { View = view; Year = year; MonthOfYear = monthOfYear; DayOfMonth = dayOfMonth; }
+            public DatePicker View { get; }
+            public int Year { get; }
+            public int MonthOfYear { get; }
+            public int DayOfMonth { get; }
+            public DateTime Date => new DateTime(Year, MonthOfYear + 1, DayOfMonth);
+        }
+
+        public DatePickerDialog(Context context, EventHandler<DateSetEventArgs> callBack, int year, int monthOfYear, int dayOfMonth)
+            : this(context, year, monthOfYear, dayOfMonth) { DateSet += callBack; }
+        public DatePickerDialog(Context context, IOnDateSetListener listener, int year, int month, int dayOfMonth)
+            : this(context, year, month, dayOfMonth) { if (listener != null) DateSet += (s, e) => listener.OnDateSet(e.View, e.Year, e.MonthOfYear, e.DayOfMonth); }
+        DatePickerDialog(Context context, int year, int month, int day) : base(context)
+        {
+            DatePicker = new DatePicker(context);
+            DatePicker.UpdateDate(year, month, day);
+            SetView(DatePicker);
+            SetButton((int)DialogButtonType.Positive, "OK", (s, e) => DateSet?.Invoke(this, new DateSetEventArgs(DatePicker, DatePicker.Year, DatePicker.Month, DatePicker.DayOfMonth)));
+            SetButton((int)DialogButtonType.Negative, "Cancel", (s, e) => Cancel());
+        }
+        public DatePicker DatePicker { get; }
+        public event EventHandler<DateSetEventArgs> DateSet;
+        public void UpdateDate(int year, int month, int dayOfMonth) => DatePicker.UpdateDate(year, month, dayOfMonth);
+    }
+
+    public class TimePickerDialog : AlertDialog
+    {
+        public interface IOnTimeSetListener : Android.Runtime.IJavaObject { void OnTimeSet(TimePicker view, int hourOfDay, int minute); }
+        public class TimeSetEventArgs : EventArgs
+        {
+            public TimeSetEventArgs(TimePicker view, int hourOfDay, int minute) { View = view; HourOfDay = hourOfDay; Minute = minute; }
+            public TimePicker View { get; }
+            public int HourOfDay { get; }
+            public int Minute { get; }
+        }
+
+        readonly TimePicker picker;
+        public TimePickerDialog(Context context, EventHandler<TimeSetEventArgs> callBack, int hourOfDay, int minute, bool is24HourView)
+            : this(context, hourOfDay, minute, is24HourView) { TimeSet += callBack; }
+        public TimePickerDialog(Context context, IOnTimeSetListener listener, int hourOfDay, int minute, bool is24HourView)
+            : this(context, hourOfDay, minute, is24HourView) { if (listener != null) TimeSet += (s, e) => listener.OnTimeSet(e.View, e.HourOfDay, e.Minute); }
+        TimePickerDialog(Context context, int hourOfDay, int minute, bool is24HourView) : base(context)
+        {
+            picker = new TimePicker(context);
+            picker.SetIs24HourView(new Java.Lang.Boolean(is24HourView));
+            UpdateTime(hourOfDay, minute);
+            SetView(picker);
+            SetButton((int)DialogButtonType.Positive, "OK", (s, e) => TimeSet?.Invoke(this, new TimeSetEventArgs(picker, picker.Hour, picker.Minute)));
+            SetButton((int)DialogButtonType.Negative, "Cancel", (s, e) => Cancel());
+        }
+        public event EventHandler<TimeSetEventArgs> TimeSet;
+        public void UpdateTime(int hourOfDay, int minuteOfHour) { picker.Hour = hourOfDay; picker.Minute = minuteOfHour; }
+    }
+}

@@ -1,0 +1,44 @@
+// Stand-in for the Android platform: Android.Content.PM (package manager reading the app manifest, permissions).
+using System;
+
+namespace Android.Content.PM
+{
+    public enum Permission { Denied = -1, Granted = 0 }
+
+    [Flags]
+    public enum PackageInfoFlags { Activities = 1, Permissions = 4096, MetaData = 128 }
+
+    public class ApplicationInfo : Java.Lang.Object
+    {
+        public string PackageName { get; set; }
+        public string DataDir { get; set; }
+    }
+
+    public class PackageInfo : Java.Lang.Object
+    {
+        public string PackageName { get; set; }
+        public string VersionName { get; set; }
+        public ApplicationInfo ApplicationInfo { get; set; }
+        public string[] RequestedPermissions { get; set; }
+    }
+
+    public class PackageManager : Java.Lang.Object
+    {
+        internal static PackageManager Instance { get; } = new PackageManager();
+
+        public class NameNotFoundException : Java.Lang.Exception { public NameNotFoundException(string name) : base(name) { } }
+
+        public virtual PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
+        {
+            if (packageName != AppManifest.Package) throw new NameNotFoundException(packageName);
+            var doc = AppManifest.Document;
+            return new PackageInfo
+            {
+                PackageName = packageName,
+                VersionName = (string)doc?.Root.Attribute(System.Xml.Linq.XName.Get("versionName", "http://schemas.android.com/apk/res/android")),
+                ApplicationInfo = AppManifest.Info,
+                RequestedPermissions = flags.HasFlag(PackageInfoFlags.Permissions) && AppManifest.Permissions.Length > 0 ? AppManifest.Permissions : null,
+            };
+        }
+    }
+}

@@ -1,0 +1,239 @@
+// Stand-in for the Android platform: support FragmentActivity, Fragment, DialogFragment, FragmentManager, ActivityCompat, ContextCompat.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Android.Content;
+using Android.Content.PM;
+using Android.OS;
+using Android.Views;
+
+namespace Android.Support.V4.App
+{
+    public class TaskStackBuilder : Java.Lang.Object { }
+
+    public class FragmentActivity : Android.App.Activity
+    {
+        FragmentManager fragments;
+        public FragmentActivity() { }
+        protected FragmentActivity(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        public virtual FragmentManager SupportFragmentManager => fragments ??= new FragmentManager(this);
+
+        public virtual void OnAttachFragment(Fragment fragment) { }
+        protected virtual void OnResumeFragments() => SupportFragmentManager.MoveTo(Fragment.Resumed);
+        public virtual Java.Lang.Object OnRetainCustomNonConfigurationInstance() => null;
+        protected virtual bool OnPrepareOptionsPanel(View view, IMenu menu) => OnPrepareOptionsMenu(menu);
+        public override bool OnPreparePanel(int featureId, View view, IMenu menu) => featureId != 0 || OnPrepareOptionsPanel(view, menu);
+        public override void OnBackPressed() { if (!SupportFragmentManager.PopBackStackImmediate()) base.OnBackPressed(); }
+        protected override void OnCreate(Bundle savedInstanceState) { base.OnCreate(savedInstanceState); SupportFragmentManager.MoveTo(Fragment.Created); }
+        protected override void OnStart() { base.OnStart(); SupportFragmentManager.MoveTo(Fragment.ActivityCreated); SupportFragmentManager.MoveTo(Fragment.Started); }
+        protected override void OnPostResume() { base.OnPostResume(); OnResumeFragments(); }
+        protected override void OnPause() { base.OnPause(); SupportFragmentManager.MoveTo(Fragment.Started); }
+        protected override void OnStop() { base.OnStop(); SupportFragmentManager.MoveTo(Fragment.ActivityCreated); }
+        protected override void OnDestroy() { base.OnDestroy(); SupportFragmentManager.MoveTo(Fragment.Initializing); }
+    }
+
+    public class Fragment : Java.Lang.Object
+    {
+        internal const int Initializing = 0, Created = 1, ActivityCreated = 2, Started = 3, Resumed = 4;
+        internal int state;
+        internal int containerId;
+        public Fragment() { }
+        protected Fragment(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+        public FragmentActivity Activity { get; internal set; }
+        public Context Context => Activity;
+        public FragmentManager FragmentManager { get; internal set; }
+        public string Tag { get; internal set; }
+        public Bundle Arguments { get; set; }
+        public View View { get; private set; }
+        public bool IsAdded => Activity != null && !IsRemoving;
+        public bool IsRemoving { get; internal set; }
+
+        public virtual void OnAttach(Context context) { }
+        public virtual void OnCreate(Bundle savedInstanceState) { }
+        public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
+        public virtual void OnViewCreated(View view, Bundle savedInstanceState) { }
+        public virtual void OnActivityCreated(Bundle savedInstanceState) { }
+        public virtual void OnStart() { }
+        public virtual void OnResume() { }
+        public virtual void OnPause() { }
+        public virtual void OnStop() { }
+        public virtual void OnDestroyView() { }
+        public virtual void OnDestroy() { }
+        public virtual void OnDetach() { }
+        public virtual LayoutInflater OnGetLayoutInflater(Bundle savedInstanceState) => LayoutInflater.From(Activity);
+
+        internal void MoveTo(int target)
+        {
+            while (state < target)
+            {
+                switch (++state)
+                {
+                    case Created: OnAttach(Activity); Activity.OnAttachFragment(this); OnCreate(null); break;
+                    case ActivityCreated:
+                        var container = containerId != 0 ? Activity.FindViewById(containerId) as ViewGroup : null;
+                        View = OnCreateView(OnGetLayoutInflater(null), container, null);
+                        if (View != null) { container?.AddView(View); OnViewCreated(View, null); }
+                        OnActivityCreated(null);
+                        break;
+                    case Started: OnStart(); break;
+                    case Resumed: OnResume(); break;
+                }
+            }
+            while (state > target)
+            {
+                switch (state--)
+                {
+                    case Resumed: OnPause(); break;
+                    case Started: OnStop(); break;
+                    case ActivityCreated:
+                        OnDestroyView();
+                        (View?.Parent as ViewGroup)?.RemoveView(View);
+                        View = null;
+                        break;
+                    case Created: OnDestroy(); OnDetach(); break;
+                }
+            }
+        }
+    }
+
+    public class DialogFragment : Fragment, IDialogInterfaceOnDismissListener, IDialogInterfaceOnCancelListener
+    {
+        bool dismissed = true;
+        public DialogFragment() { }
+        protected DialogFragment(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        public Android.App.Dialog Dialog { get; private set; }
+        public bool ShowsDialog { get; set; } = true;
+        public bool Cancelable { get; set; } = true;
+
+        public virtual Android.App.Dialog OnCreateDialog(Bundle savedInstanceState) => new Android.App.Dialog(Activity);
+        public override LayoutInflater OnGetLayoutInflater(Bundle savedInstanceState)
+        {
+            if (ShowsDialog && Dialog == null)
+            {
+                Dialog = OnCreateDialog(savedInstanceState);
+                Dialog.SetCancelable(Cancelable);
+                Dialog.SetOnCancelListener(this);
+                Dialog.SetOnDismissListener(this);
+            }
+            return base.OnGetLayoutInflater(savedInstanceState);
+        }
+        public override void OnActivityCreated(Bundle savedInstanceState)
+        {
+            base.OnActivityCreated(savedInstanceState);
+            if (Dialog != null && View != null) Dialog.SetContentView(View);
+        }
+        public override void OnStart() { base.OnStart(); Dialog?.Show(); }
+        public override void OnStop() { base.OnStop(); Dialog?.Hide(); }
+        public override void OnDestroyView()
+        {
+            base.OnDestroyView();
+            var d = Dialog;
+            Dialog = null;
+            if (d != null) { d.SetOnDismissListener(null); d.Dismiss(); }
+        }
+
+        public virtual void Show(FragmentManager manager, string tag)
+        {
+            dismissed = false;
+            manager.BeginTransaction().Add(this, tag).Commit();
+        }
+        public virtual void Dismiss()
+        {
+            if (dismissed) return;
+            dismissed = true;
+            FragmentManager?.BeginTransaction().Remove(this).Commit();
+        }
+        public virtual void OnCancel(IDialogInterface dialog) { }
+        public virtual void OnDismiss(IDialogInterface dialog) => Dismiss();
+    }
+
+    public class FragmentManager : Java.Lang.Object
+    {
+        readonly FragmentActivity activity;
+        internal readonly List<Fragment> added = new();
+        readonly Stack<(string Name, List<(bool Add, Fragment Fragment)> Ops)> backStack = new();
+        int state;
+        internal FragmentManager(FragmentActivity activity) { this.activity = activity; }
+
+        public IList<Fragment> Fragments => added.ToList();
+        public int BackStackEntryCount => backStack.Count;
+        public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
+        public Fragment FindFragmentByTag(string tag) => added.LastOrDefault(f => f.Tag == tag);
+
+        internal void MoveTo(int target) { state = target; foreach (var f in added.ToList()) f.MoveTo(target); }
+
+        internal void Apply(List<(bool Add, Fragment Fragment)> ops, string backStackName, bool record)
+        {
+            foreach (var (add, f) in ops)
+            {
+                if (add)
+                {
+                    if (added.Contains(f)) throw new Java.Lang.IllegalStateException("Fragment already added: " + f);
+                    f.Activity = activity; f.FragmentManager = this; f.IsRemoving = false;
+                    added.Add(f);
+                    f.MoveTo(state);
+                }
+                else if (added.Remove(f))
+                {
+                    f.IsRemoving = true;
+                    f.MoveTo(Fragment.Initializing);
+                    f.Activity = null; f.FragmentManager = null;
+                }
+            }
+            if (record) backStack.Push((backStackName, ops));
+        }
+
+        public bool PopBackStackImmediate()
+        {
+            if (backStack.Count == 0) return false;
+            var (_, ops) = backStack.Pop();
+            Apply(ops.AsEnumerable().Reverse().Select(o => (!o.Add, o.Fragment)).ToList(), null, false);
+            return true;
+        }
+        public void PopBackStack() => PopBackStackImmediate();
+    }
+
+    public class FragmentTransaction : Java.Lang.Object
+    {
+        readonly FragmentManager manager;
+        readonly List<(bool Add, Fragment Fragment)> ops = new();
+        bool committed, addToBackStack;
+        string name;
+        internal FragmentTransaction(FragmentManager manager) { this.manager = manager; }
+
+        public FragmentTransaction Add(Fragment fragment, string tag) => Add(0, fragment, tag);
+        public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag)
+        {
+            if (fragment.Tag != null && tag != null && fragment.Tag != tag) throw new Java.Lang.IllegalStateException("Can't change tag of fragment " + fragment);
+            fragment.Tag = tag ?? fragment.Tag;
+            fragment.containerId = containerViewId;
+            ops.Add((true, fragment));
+            return this;
+        }
+        public FragmentTransaction Remove(Fragment fragment) { ops.Add((false, fragment)); return this; }
+        public FragmentTransaction AddToBackStack(string name) { addToBackStack = true; this.name = name; return this; }
+        public int Commit()
+        {
+            if (committed) throw new Java.Lang.IllegalStateException("commit already called");
+            committed = true;
+            manager.Apply(ops, name, addToBackStack);
+            return addToBackStack ? manager.BackStackEntryCount - 1 : -1;
+        }
+    }
+
+    public class ActivityCompat : Android.Support.V4.Content.ContextCompat
+    {
+        public static void RequestPermissions(Android.App.Activity activity, string[] permissions, int requestCode) => activity.RequestPermissions(permissions, requestCode);
+    }
+}
+
+namespace Android.Support.V4.Content
+{
+    public class ContextCompat : Java.Lang.Object
+    {
+        public static Android.Graphics.Drawables.Drawable GetDrawable(Context context, int id) => context.Resources.GetDrawable(id, context.Theme);
+        public static int GetColor(Context context, int id) => context.Resources.GetColor(id, context.Theme).ToArgb();
+        public static Permission CheckSelfPermission(Context context, string permission) => context.CheckSelfPermission(permission);
+    }
+}

@@ -1,0 +1,24 @@
+// Stand-in for the Android platform: Android.Text (input filters and spanned text).
+using Android.Runtime;
+using Java.Lang;
+
+namespace Android.Text
+{
+    public interface ISpanned : ICharSequence { }
+
+    public interface IInputFilter : IJavaObject
+    {
+        ICharSequence FilterFormatted(ICharSequence source, int start, int end, ISpanned dest, int dstart, int dend);
+    }
+
+    public class SpannedString : Object, ISpanned
+    {
+        readonly string text;
+        public SpannedString(ICharSequence source) { text = source?.ToString() ?? ""; }
+        internal SpannedString(string text) { this.text = text ?? ""; }
+        public int Length() => text.Length;
+        public char CharAt(int index) => text[index];
+        public ICharSequence SubSequenceFormatted(int start, int end) => new SpannedString(text.Substring(start, end - start));
+        public override string ToString() => text;
+    }
+}

@@ -1,0 +1,86 @@
+// Stand-in for the Android platform: view animations (Android.Views.Animations), stepped through their time at once by View.StartAnimation.
+using System;
+using Android.Content;
+using Android.Runtime;
+using Android.Util;
+
+namespace Android.Views.Animations
+{
+    public enum Dimension { Absolute = 0, RelativeToSelf = 1, RelativeToParent = 2 }
+
+    public class Transformation : Java.Lang.Object
+    {
+        public float Alpha { get; set; } = 1;
+        public virtual void Clear() => Alpha = 1;
+    }
+
+    public interface IInterpolator : Android.Animation.ITimeInterpolator { }
+
+    public abstract class Animation : Java.Lang.Object
+    {
+        public interface IAnimationListener : IJavaObject
+        {
+            void OnAnimationStart(Animation animation);
+            void OnAnimationEnd(Animation animation);
+            void OnAnimationRepeat(Animation animation);
+        }
+
+        long startTime = -1;
+        bool started, ended;
+        IAnimationListener listener;
+
+        protected Animation() { }
+        protected Animation(Context context, IAttributeSet attrs) { }
+        protected Animation(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+        public virtual long Duration { get; set; }
+        public virtual long StartOffset { get; set; }
+        public virtual long StartTime { get => startTime; set { startTime = value; started = ended = false; } }
+        public IInterpolator Interpolator { get; set; }
+        public bool HasStarted => started;
+        public bool HasEnded => ended;
+        public bool IsInitialized { get; private set; }
+        public void SetAnimationListener(IAnimationListener listener) => this.listener = listener;
+
+        protected virtual void ApplyTransformation(float interpolatedTime, Transformation t) { }
+        public virtual void Cancel()
+        {
+            if (started && !ended) { ended = true; listener?.OnAnimationEnd(this); }
+            startTime = long.MinValue;
+        }
+        public virtual long ComputeDurationHint() => StartOffset + Duration;
+        protected virtual void EnsureInterpolator() { }
+        public virtual bool GetTransformation(long currentTime, Transformation outTransformation)
+        {
+            if (startTime == -1) startTime = currentTime;
+            long start = startTime + StartOffset;
+            float normalized = Duration != 0 ? (float)(currentTime - start) / Duration : currentTime < start ? 0f : 1f;
+            bool expired = normalized >= 1f;
+            if (normalized >= 0f)
+            {
+                if (!started) { started = true; listener?.OnAnimationStart(this); }
+                normalized = Math.Min(normalized, 1f);
+                EnsureInterpolator();
+                float interpolated = Interpolator?.GetInterpolation(normalized) ?? (float)(Math.Cos((normalized + 1) * Math.PI) / 2.0 + 0.5);
+                ApplyTransformation(interpolated, outTransformation);
+            }
+            if (expired && !ended) { ended = true; listener?.OnAnimationEnd(this); }
+            return !expired;
+        }
+        public virtual bool GetTransformation(long currentTime, Transformation outTransformation, float scale) => GetTransformation(currentTime, outTransformation);
+        public virtual void Initialize(int width, int height, int parentWidth, int parentHeight) { IsInitialized = true; }
+        public virtual void Reset() { started = ended = IsInitialized = false; startTime = -1; }
+        protected virtual float ResolveSize([GeneratedEnum] Dimension type, float value, int size, int parentSize) =>
+            type == Dimension.RelativeToSelf ? size * value : type == Dimension.RelativeToParent ? parentSize * value : value;
+        public virtual void RestrictDuration(long durationMillis)
+        {
+            if (StartOffset > durationMillis) { StartOffset = durationMillis; Duration = 0; }
+            else if (StartOffset + Duration > durationMillis) Duration = durationMillis - StartOffset;
+        }
+        public virtual void ScaleCurrentDuration(float scale) { Duration = (long)(Duration * scale); StartOffset = (long)(StartOffset * scale); }
+        public virtual void Start() => StartTime = -1;
+        public virtual void StartNow() => StartTime = Environment.TickCount64;
+        public virtual bool WillChangeBounds() => true;
+        public virtual bool WillChangeTransformationMatrix() => true;
+    }
+}
