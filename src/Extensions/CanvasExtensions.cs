@@ -47,8 +47,8 @@ namespace Universal.Android.Extensions
                 }
                 else
                 {
-                    // Two points give one straight line; a single point is drawn as a dot.
-                    if (segment.Count == 2)
+                    // Two or three points give straight lines; a single point is drawn as a dot.
+                    if (segment.Count >= 2)
                     {
                         for (int i = 0; i < segment.Count - 1; i++)
                         {

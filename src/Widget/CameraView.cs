@@ -121,7 +121,7 @@ namespace Universal.Android.Widget
         {
             Initialize(context, null, 0, 0);
         }
-        public CameraView(Context context, IAttributeSet attrs) : base(context)
+        public CameraView(Context context, IAttributeSet attrs) : base(context, attrs)
         {
             Initialize(context, attrs, 0, 0);
         }

@@ -1,12 +1,9 @@
 // Stand-in for the Android platform: property animators (Android.Animation); they run to their end state at once.
 using System;
-using System.Collections.Generic;
 using Android.Runtime;
 
 namespace Android.Animation
 {
-    public interface ITimeInterpolator : IJavaObject { float GetInterpolation(float input); }
-
     public abstract class Animator : Java.Lang.Object
     {
         public interface IAnimatorListener : IJavaObject
@@ -21,17 +18,8 @@ namespace Android.Animation
             void OnAnimationPause(Animator animation);
             void OnAnimationResume(Animator animation);
         }
-        protected readonly List<IAnimatorListener> listeners = new List<IAnimatorListener>();
         protected Animator() { }
-        protected Animator(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public virtual long Duration { get; set; } = 300;
-        public void AddListener(IAnimatorListener listener) => listeners.Add(listener);
-        public void RemoveListener(IAnimatorListener listener) => listeners.Remove(listener);
-        public virtual void Start()
-        {
-            foreach (var l in listeners.ToArray()) l.OnAnimationStart(this);
-            foreach (var l in listeners.ToArray()) l.OnAnimationEnd(this);
-        }
     }
 
     public class ValueAnimator : Animator

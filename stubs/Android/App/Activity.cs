@@ -74,7 +74,7 @@ namespace Android.App
             activity.requestCode = requestCode;
             if (monitor != null) monitor.Hit(activity, intent);
             var previous = Application.Stack.LastOrDefault();
-            if (previous?.state == State.Resumed) previous.PerformPause();
+            if (previous?.state == State.Resumed) { previous.OnUserLeaveHint(); previous.PerformPause(); }
             Application.Stack.Add(activity);
             activity.PerformCreate();
             if (previous != null && Application.Stack.LastOrDefault() != previous && previous.state == State.Paused) previous.PerformStop();
@@ -105,7 +105,7 @@ namespace Android.App
             if (!IsFinishing) OnWindowFocusChanged(true);
         }
 
-        void PerformPause() { OnWindowFocusChanged(false); state = State.Paused; OnPause(); }
+        void PerformPause() { state = State.Paused; OnPause(); OnWindowFocusChanged(false); }
         void PerformStop() { state = State.Stopped; OnStop(); }
 
         void DeliverResult(int code, Result result, Intent data)
@@ -176,7 +176,7 @@ namespace Android.App
         public virtual void OnActionModeFinished(ActionMode mode) { }
         public virtual void OnActionModeStarted(ActionMode mode) { }
         public virtual void OnActivityReenter(int resultCode, Intent data) { }
-        protected virtual void OnActivityResult(int requestCode, [Android.Runtime.GeneratedEnum] Result resultCode, Intent data) { }
+        protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
         protected virtual void OnApplyThemeResource(Resources.Theme theme, int resid, bool first) { }
         public virtual void OnAttachFragment(Fragment fragment) { }
         public virtual void OnAttachedToWindow() { }
@@ -201,16 +201,16 @@ namespace Android.App
         public virtual void OnDetachedFromWindow() { }
         public virtual void OnEnterAnimationComplete() { }
         public virtual bool OnGenericMotionEvent(MotionEvent e) => false;
-        public virtual bool OnKeyDown([Android.Runtime.GeneratedEnum] Keycode keyCode, KeyEvent e)
+        public virtual bool OnKeyDown(Keycode keyCode, KeyEvent e)
         {
             if (keyCode != Keycode.Back) return false;
             trackingBack = true;
             return true;
         }
-        public virtual bool OnKeyLongPress([Android.Runtime.GeneratedEnum] Keycode keyCode, KeyEvent e) => false;
-        public virtual bool OnKeyMultiple([Android.Runtime.GeneratedEnum] Keycode keyCode, int repeatCount, KeyEvent e) => false;
-        public virtual bool OnKeyShortcut([Android.Runtime.GeneratedEnum] Keycode keyCode, KeyEvent e) => false;
-        public virtual bool OnKeyUp([Android.Runtime.GeneratedEnum] Keycode keyCode, KeyEvent e)
+        public virtual bool OnKeyLongPress(Keycode keyCode, KeyEvent e) => false;
+        public virtual bool OnKeyMultiple(Keycode keyCode, int repeatCount, KeyEvent e) => false;
+        public virtual bool OnKeyShortcut(Keycode keyCode, KeyEvent e) => false;
+        public virtual bool OnKeyUp(Keycode keyCode, KeyEvent e)
         {
             if (keyCode != Keycode.Back || !trackingBack) return false;
             trackingBack = false;
@@ -241,7 +241,7 @@ namespace Android.App
         public virtual void OnProvideAssistData(Bundle data) { }
         public virtual void OnProvideKeyboardShortcuts(IList<KeyboardShortcutGroup> data, IMenu menu, int deviceId) { }
         public virtual Android.Net.Uri OnProvideReferrer() => null;
-        public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [Android.Runtime.GeneratedEnum] Permission[] grantResults) { }
+        public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
         protected virtual void OnRestart() { }
         protected virtual void OnRestoreInstanceState(Bundle savedInstanceState) { }
         public virtual void OnRestoreInstanceState(Bundle savedInstanceState, PersistableBundle persistentState) { if (savedInstanceState != null) OnRestoreInstanceState(savedInstanceState); }
@@ -257,13 +257,13 @@ namespace Android.App
         protected virtual void OnTitleChanged(ICharSequence title, Color color) { }
         public virtual bool OnTouchEvent(MotionEvent e) => false;
         public virtual bool OnTrackballEvent(MotionEvent e) => false;
-        public virtual void OnTrimMemory([Android.Runtime.GeneratedEnum] TrimMemory level) { }
+        public virtual void OnTrimMemory(TrimMemory level) { }
         public virtual void OnUserInteraction() { }
         protected virtual void OnUserLeaveHint() { }
         public virtual void OnWindowAttributesChanged(WindowManagerLayoutParams @params) { }
         public virtual void OnWindowFocusChanged(bool hasFocus) { }
         public virtual ActionMode OnWindowStartingActionMode(ActionMode.ICallback callback) => null;
-        public virtual ActionMode OnWindowStartingActionMode(ActionMode.ICallback callback, [Android.Runtime.GeneratedEnum] ActionModeType type) => type == ActionModeType.Primary ? OnWindowStartingActionMode(callback) : null;
+        public virtual ActionMode OnWindowStartingActionMode(ActionMode.ICallback callback, ActionModeType type) => type == ActionModeType.Primary ? OnWindowStartingActionMode(callback) : null;
     }
 
     public class ActivityNotFoundException : Java.Lang.RuntimeException { public ActivityNotFoundException(string message) : base(message) { } }
@@ -291,14 +291,16 @@ namespace Android.App
 
         public class ActivityMonitor : Java.Lang.Object
         {
+            public ActivityMonitor() { IsBlocking = true; }
             public ActivityMonitor(IntentFilter which, ActivityResult result, bool block) { Filter = which; Result = result; IsBlocking = block; }
             public IntentFilter Filter { get; }
-            public ActivityResult Result { get; }
+            public ActivityResult Result { get; private set; }
+            public virtual ActivityResult OnStartActivity(Intent intent) => null;
             public bool IsBlocking { get; }
             public int Hits { get; private set; }
             public Activity LastActivity { get; private set; }
             public List<Intent> Intents { get; } = new();
-            internal bool Matches(Intent intent) => Filter.Matches(intent);
+            internal bool Matches(Intent intent) => Filter?.Matches(intent) ?? (Result = OnStartActivity(intent)) != null;
             internal void Hit(Activity activity, Intent intent) { Hits++; Intents.Add(intent); if (activity != null) LastActivity = activity; }
         }
     }

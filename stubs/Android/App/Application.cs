@@ -15,15 +15,14 @@ namespace Android.App
         public Application() : base(new RootContext()) { }
         protected Application(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public override Context ApplicationContext => this;
-        public virtual void OnCreate() { }
 
         internal static readonly List<Activity> Stack = new();
         public static IReadOnlyList<Activity> Activities => Stack;
         public static Activity CurrentActivity => Stack.Count == 0 ? null : Stack[Stack.Count - 1];
         public static void Reset()
         {
-            foreach (var a in Stack.AsEnumerable().Reverse().ToList()) a.Finish();
-            Stack.Clear(); Receivers.Clear(); SentBroadcasts.Clear(); Granted.Clear(); services.Clear();
+            foreach (var a in Stack.ToList()) a.Finish();
+            Stack.Clear(); Receivers.Clear(); SentBroadcasts.Clear(); Granted.Clear(); services.Clear(); ContentResolver.Instance.Clear();
             Instrumentation = new Instrumentation();
         }
         internal static readonly List<(BroadcastReceiver Receiver, IntentFilter Filter, Context Context)> Receivers = new();
@@ -31,9 +30,8 @@ namespace Android.App
         internal static readonly HashSet<string> Granted = new();
         static readonly Dictionary<string, Java.Lang.Object> services = new();
 
-        internal static Java.Lang.Object GetService(string name, Context from)
+        internal static Java.Lang.Object GetService(string name)
         {
-            if (name == Context.LayoutInflaterService) return Android.Views.LayoutInflater.From(from);
             if (services.TryGetValue(name, out var s)) return s;
             s = name switch
             {

@@ -29,8 +29,7 @@ namespace Android.App
         IDialogInterfaceOnCancelListener cancelListener;
         bool created, added;
 
-        public Dialog(Context context) : this(context, 0) { }
-        public Dialog(Context context, int themeResId)
+        public Dialog(Context context)
         {
             Context = context;
             content = new FrameLayout(context) { Id = Android.Resource.Id.Content };
@@ -39,17 +38,15 @@ namespace Android.App
         public bool IsShowing { get; private set; }
         public bool Cancelable { get; private set; } = true;
         public string Title { get; private set; }
-        public event EventHandler DismissEvent, CancelEvent, ShowEvent;
+        public event EventHandler DismissEvent, CancelEvent;
 
         public void SetTitle(string title) => Title = title;
         public void SetCancelable(bool flag) => Cancelable = flag;
-        public void SetCanceledOnTouchOutside(bool cancel) { }
         public void SetOnDismissListener(IDialogInterfaceOnDismissListener listener) => dismissListener = listener;
         public void SetOnCancelListener(IDialogInterfaceOnCancelListener listener) => cancelListener = listener;
         public virtual void SetContentView(int layoutResID) { content.RemoveAllViews(); LayoutInflater.From(Context).Inflate(layoutResID, content, true); }
         public virtual void SetContentView(View view) { content.RemoveAllViews(); content.AddView(view); }
         public View FindViewById(int id) => content.FindViewById(id);
-        public T FindViewById<T>(int id) where T : View => content.FindViewById<T>(id);
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
@@ -66,7 +63,6 @@ namespace Android.App
             if (!added) { WindowManager.AddView(content, new WindowManagerLayoutParams(-1, -2)); added = true; }
             content.Visibility = ViewStates.Visible;
             IsShowing = true;
-            ShowEvent?.Invoke(this, EventArgs.Empty);
         }
         public void Hide() { if (added) content.Visibility = ViewStates.Gone; }
         public virtual void Dismiss()

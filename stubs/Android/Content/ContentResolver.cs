@@ -117,6 +117,7 @@ namespace Android.Content
         readonly Dictionary<string, List<Dictionary<string, object>>> tables = new();
         long nextId = 1;
 
+        internal void Clear() => tables.Clear();
         static string Table(Uri uri) => uri.Authority + "/" + string.Join("/", uri.PathSegments);
 
         public Uri Insert(Uri url, ContentValues values)

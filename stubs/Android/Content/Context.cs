@@ -12,9 +12,7 @@ namespace Android.Content
 {
     public abstract class Context : Java.Lang.Object
     {
-        public const string WindowService = "window", InputMethodService = "input_method", VibratorService = "vibrator",
-            NotificationService = "notification", LayoutInflaterService = "layout_inflater", AudioService = "audio",
-            ConnectivityService = "connectivity";
+        public const string WindowService = "window", InputMethodService = "input_method", VibratorService = "vibrator", NotificationService = "notification";
 
         protected Context() { }
         protected Context(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
@@ -29,28 +27,24 @@ namespace Android.Content
         Resources.Theme theme;
         public virtual Resources.Theme Theme => theme ??= Resources.NewTheme();
 
-        public virtual Java.Lang.Object GetSystemService(string name) => Application.GetService(name, this);
+        public virtual Java.Lang.Object GetSystemService(string name) => Application.GetService(name);
         public virtual Java.Lang.Object GetSystemService(Java.Lang.Class serviceClass)
         {
-            foreach (var n in new[] { WindowService, InputMethodService, VibratorService, NotificationService, LayoutInflaterService })
+            foreach (var n in new[] { WindowService, InputMethodService, VibratorService, NotificationService })
                 if (serviceClass.Type.IsInstanceOfType(GetSystemService(n))) return GetSystemService(n);
             return null;
         }
 
         public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => SharedPreferences.Get(name);
 
-        public TypedArray ObtainStyledAttributes(int[] attrs) => new TypedArray(this, null, attrs);
         public TypedArray ObtainStyledAttributes(IAttributeSet set, int[] attrs) => new TypedArray(this, set, attrs);
         public TypedArray ObtainStyledAttributes(IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes) => new TypedArray(this, set, attrs);
 
         public string GetString(int resId) => Resources.GetString(resId);
-        public Android.Graphics.Drawables.Drawable GetDrawable(int id) => Resources.GetDrawable(id);
 
         public virtual Permission CheckSelfPermission(string permission) => Application.Granted.Contains(permission) ? Permission.Granted : Permission.Denied;
-        public virtual Permission CheckCallingOrSelfPermission(string permission) => CheckSelfPermission(permission);
 
         public virtual void StartActivity(Intent intent) => Activity.Launch(intent, this as Activity, -1, null);
-        public virtual void StartActivity(Type type) => StartActivity(new Intent(this, type));
 
         public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter)
         {
@@ -67,10 +61,6 @@ namespace Android.Content
             foreach (var r in Application.Receivers.ToList())
                 if (r.Filter.Matches(intent)) r.Receiver.OnReceive(r.Context, intent);
         }
-
-        public virtual Java.IO.File FilesDir => AppManifest.Dir("files");
-        public virtual Java.IO.File CacheDir => AppManifest.Dir("cache");
-        public virtual Java.IO.File GetExternalFilesDir(string type) => AppManifest.Dir("external/Android/data/" + PackageName + "/files" + (type == null ? "" : "/" + type));
     }
 
     public class ContextWrapper : Context
@@ -123,7 +113,7 @@ namespace Android.Content
         }
         public static string Package => (string)Document?.Root.Attribute("package") ?? "app";
         public static string[] Permissions => Document?.Root.Elements("uses-permission").Select(e => (string)e.Attribute(A + "name")).Where(p => p != null).ToArray() ?? new string[0];
-        public static ApplicationInfo Info => new ApplicationInfo { PackageName = Package, DataDir = Dir("data").AbsolutePath };
+        public static ApplicationInfo Info => new ApplicationInfo { PackageName = Package };
         public static Java.IO.File Dir(string sub)
         {
             var f = new Java.IO.File(System.IO.Path.Combine(Root, sub));

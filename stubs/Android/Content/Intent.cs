@@ -36,7 +36,6 @@ namespace Android.Content
         public Bundle Extras => extras == null ? null : new Bundle(extras);
         Bundle X => extras ??= new Bundle();
 
-        public Intent SetAction(string action) { Action = action; return this; }
         public Intent SetData(Android.Net.Uri data) { Data = data; Type = null; return this; }
         public Intent SetType(string type) { Type = type; Data = null; return this; }
         public Intent SetDataAndType(Android.Net.Uri data, string type) { Data = data; Type = type; return this; }
@@ -55,7 +54,6 @@ namespace Android.Content
         public Intent PutExtra(string name, string value) => Put(name, value);
         public Intent PutExtra(string name, bool value) => Put(name, value);
         public Intent PutExtra(string name, int value) => Put(name, value);
-        public Intent PutExtra(string name, long value) => Put(name, value);
         public Intent PutExtra(string name, IParcelable value) => Put(name, value);
         public Intent PutExtra(string name, IParcelable[] value) => Put(name, value);
         public Intent PutExtra(string name, Java.IO.ISerializable value) => Put(name, value);
@@ -66,7 +64,6 @@ namespace Android.Content
         public string GetStringExtra(string name) => extras?.Read<string>(name, null);
         public bool GetBooleanExtra(string name, bool defaultValue) => extras == null ? defaultValue : extras.Read(name, defaultValue);
         public int GetIntExtra(string name, int defaultValue) => extras == null ? defaultValue : extras.Read(name, defaultValue);
-        public long GetLongExtra(string name, long defaultValue) => extras == null ? defaultValue : extras.Read(name, defaultValue);
         public IList<string> GetStringArrayListExtra(string name) => extras?.Read<IList<string>>(name, null);
         public Java.Lang.Object GetParcelableExtra(string name) => extras?.Read<Java.Lang.Object>(name, null) is IParcelable p ? (Java.Lang.Object)p : null;
         public IParcelable[] GetParcelableArrayExtra(string name) => extras?.Read<IParcelable[]>(name, null);

@@ -44,7 +44,7 @@ namespace Java.Lang
         public override int GetHashCode() => value.GetHashCode();
     }
 
-    public sealed class StringBuilder : Object, ICharSequence
+    public sealed class StringBuilder : Object
     {
         readonly System.Text.StringBuilder sb = new();
         public StringBuilder Append(string s) { sb.Append(s); return this; }
@@ -55,9 +55,6 @@ namespace Java.Lang
             sb.Remove(start, end - start).Insert(start, str);
             return this;
         }
-        public int Length() => sb.Length;
-        public char CharAt(int index) => sb[index];
-        public ICharSequence SubSequenceFormatted(int start, int end) => new String(sb.ToString(start, end - start));
         public override string ToString() => sb.ToString();
     }
 
@@ -66,10 +63,6 @@ namespace Java.Lang
         readonly bool value;
         public Boolean(bool value) { this.value = value; }
         public bool BooleanValue() => value;
-        public static explicit operator bool(Boolean b) => b.value;
-        public override string ToString() => value ? "true" : "false";
-        public override bool Equals(object obj) => obj is Boolean b && b.value == value;
-        public override int GetHashCode() => value.GetHashCode();
     }
 
     public sealed class Class : Object

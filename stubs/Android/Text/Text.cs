@@ -11,6 +11,15 @@ namespace Android.Text
         ICharSequence FilterFormatted(ICharSequence source, int start, int end, ISpanned dest, int dstart, int dend);
     }
 
+    public class TextChangedEventArgs : System.EventArgs
+    {
+        public TextChangedEventArgs(System.Collections.Generic.IEnumerable<char> text, int start, int beforeCount, int afterCount) { Text = text; Start = start; BeforeCount = beforeCount; AfterCount = afterCount; }
+        public System.Collections.Generic.IEnumerable<char> Text { get; }
+        public int Start { get; }
+        public int BeforeCount { get; }
+        public int AfterCount { get; }
+    }
+
     public class SpannedString : Object, ISpanned
     {
         readonly string text;

@@ -11,10 +11,7 @@ namespace Android.Views.Animations
     public class Transformation : Java.Lang.Object
     {
         public float Alpha { get; set; } = 1;
-        public virtual void Clear() => Alpha = 1;
     }
-
-    public interface IInterpolator : Android.Animation.ITimeInterpolator { }
 
     public abstract class Animation : Java.Lang.Object
     {
@@ -30,16 +27,13 @@ namespace Android.Views.Animations
         IAnimationListener listener;
 
         protected Animation() { }
-        protected Animation(Context context, IAttributeSet attrs) { }
         protected Animation(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public virtual long Duration { get; set; }
         public virtual long StartOffset { get; set; }
         public virtual long StartTime { get => startTime; set { startTime = value; started = ended = false; } }
-        public IInterpolator Interpolator { get; set; }
         public bool HasStarted => started;
         public bool HasEnded => ended;
-        public bool IsInitialized { get; private set; }
         public void SetAnimationListener(IAnimationListener listener) => this.listener = listener;
 
         protected virtual void ApplyTransformation(float interpolatedTime, Transformation t) { }
@@ -61,15 +55,15 @@ namespace Android.Views.Animations
                 if (!started) { started = true; listener?.OnAnimationStart(this); }
                 normalized = Math.Min(normalized, 1f);
                 EnsureInterpolator();
-                float interpolated = Interpolator?.GetInterpolation(normalized) ?? (float)(Math.Cos((normalized + 1) * Math.PI) / 2.0 + 0.5);
+                float interpolated = (float)(Math.Cos((normalized + 1) * Math.PI) / 2.0 + 0.5);
                 ApplyTransformation(interpolated, outTransformation);
             }
             if (expired && !ended) { ended = true; listener?.OnAnimationEnd(this); }
             return !expired;
         }
         public virtual bool GetTransformation(long currentTime, Transformation outTransformation, float scale) => GetTransformation(currentTime, outTransformation);
-        public virtual void Initialize(int width, int height, int parentWidth, int parentHeight) { IsInitialized = true; }
-        public virtual void Reset() { started = ended = IsInitialized = false; startTime = -1; }
+        public virtual void Initialize(int width, int height, int parentWidth, int parentHeight) { }
+        public virtual void Reset() { started = ended = false; startTime = -1; }
         protected virtual float ResolveSize([GeneratedEnum] Dimension type, float value, int size, int parentSize) =>
             type == Dimension.RelativeToSelf ? size * value : type == Dimension.RelativeToParent ? parentSize * value : value;
         public virtual void RestrictDuration(long durationMillis)

@@ -40,6 +40,7 @@ namespace Android.Views
         int measuredWidth, measuredHeight, minWidth, minHeight, scrollX, scrollY;
         int paddingLeft, paddingTop, paddingRight, paddingBottom;
         bool laidOut, pressed, focused, longPressed;
+        internal bool windowSized;
         ViewStates visibility;
         float alpha = 1, translationX, translationY;
         Drawable background;
@@ -291,11 +292,9 @@ namespace Android.Views
         public class FocusChangeEventArgs : EventArgs { public FocusChangeEventArgs(bool hasFocus) { HasFocus = hasFocus; } public bool HasFocus { get; } }
 
         // ---- clicks ----
-        public interface IOnClickListener : IJavaObject { void OnClick(View v); }
         public interface IOnTouchListener : IJavaObject { bool OnTouch(View v, MotionEvent e); }
         public event EventHandler Click { add { click += value; clickable = true; } remove { click -= value; } }
         public event EventHandler<LongClickEventArgs> LongClick { add { longClick += value; longClickable = true; } remove { longClick -= value; } }
-        public void SetOnClickListener(IOnClickListener l) { click = l == null ? null : (s, e) => l.OnClick(this); if (l != null) clickable = true; }
         public virtual bool PerformClick()
         {
             if (click == null) return false;
@@ -426,7 +425,7 @@ namespace Android.Views
         readonly float density;
         ViewConfiguration(Context c) { density = c.Resources.DisplayMetrics.Density; }
         public static ViewConfiguration Get(Context context) => new ViewConfiguration(context);
-        public static int LongPressTimeout => 500;
+        public static int LongPressTimeout { get; set; } = 500;
         public int ScaledTouchSlop => (int)(8 * density + 0.5f);
     }
 

@@ -24,7 +24,7 @@ namespace Android.Views
         readonly bool sizedByWindow;
         readonly List<Action> afterLayout = new List<Action>();
 
-        public ViewRoot(View view, ViewGroup.LayoutParams p) { View = view; Params = p; sizedByWindow = !view.IsLaidOut; }
+        public ViewRoot(View view, ViewGroup.LayoutParams p) { View = view; Params = p; sizedByWindow = view.windowSized = !view.IsLaidOut || view.windowSized; }
 
         public void Attach()
         {
@@ -128,6 +128,7 @@ namespace Android.Views
     public class WindowManagerImpl : Java.Lang.Object, IWindowManager
     {
         readonly List<ViewRoot> roots = new List<ViewRoot>();
+        public IList<View> Views => roots.Select(r => r.View).ToList();
         public Display DefaultDisplay => new Display(Android.App.Application.Context);
         public void AddView(View view, ViewGroup.LayoutParams @params)
         {

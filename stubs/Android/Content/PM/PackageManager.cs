@@ -11,7 +11,6 @@ namespace Android.Content.PM
     public class ApplicationInfo : Java.Lang.Object
     {
         public string PackageName { get; set; }
-        public string DataDir { get; set; }
     }
 
     public class PackageInfo : Java.Lang.Object

@@ -52,7 +52,7 @@ namespace Android.Content.Res
 
         public int GetIdentifier(string name, string defType, string defPackage) => ResourceTable.GetIdentifier(defType, defPackage == "android" ? "android:" + name : name, false);
 
-        public class NotFoundException : Exception { public NotFoundException(string message) : base(message) { } }
+        public class NotFoundException : Java.Lang.RuntimeException { public NotFoundException(string message) : base(message) { } }
 
         public class Theme : Java.Lang.Object
         {
@@ -97,7 +97,7 @@ namespace Android.Content.Res
                 }
                 keys[i] = n;
                 for (int k = 0; k < set.AttributeCount; k++)
-                    if (set.GetAttributeName(k) == n) values[i] = set.GetAttributeValue(k);
+                    if (set.GetAttributeName(k) == n && set.GetAttributeValue(k) is string v && !v.StartsWith("?")) values[i] = v;
             }
         }
 
@@ -171,7 +171,7 @@ namespace Android.Content.Res
             var types = new List<Type> { typeof(Android.Resource) };
             foreach (var asm in asms)
             {
-                if (asm.IsDynamic || asm == typeof(Android.Resource).Assembly) continue;
+                if (asm.IsDynamic || asm == typeof(Android.Resource).Assembly || !asm.GetReferencedAssemblies().Any(r => r.Name == "Mono.Android")) continue;
                 try { types.AddRange(asm.GetTypes().Where(t => t.Name == "Resource" && !t.IsNested && t.GetNestedTypes().Length > 0)); } catch (ReflectionTypeLoadException) { }
             }
             foreach (var t in types)

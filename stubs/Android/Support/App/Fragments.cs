@@ -23,7 +23,6 @@ namespace Android.Support.V4.App
         public virtual Java.Lang.Object OnRetainCustomNonConfigurationInstance() => null;
         protected virtual bool OnPrepareOptionsPanel(View view, IMenu menu) => OnPrepareOptionsMenu(menu);
         public override bool OnPreparePanel(int featureId, View view, IMenu menu) => featureId != 0 || OnPrepareOptionsPanel(view, menu);
-        public override void OnBackPressed() { if (!SupportFragmentManager.PopBackStackImmediate()) base.OnBackPressed(); }
         protected override void OnCreate(Bundle savedInstanceState) { base.OnCreate(savedInstanceState); SupportFragmentManager.MoveTo(Fragment.Created); }
         protected override void OnStart() { base.OnStart(); SupportFragmentManager.MoveTo(Fragment.ActivityCreated); SupportFragmentManager.MoveTo(Fragment.Started); }
         protected override void OnPostResume() { base.OnPostResume(); OnResumeFragments(); }
@@ -36,7 +35,6 @@ namespace Android.Support.V4.App
     {
         internal const int Initializing = 0, Created = 1, ActivityCreated = 2, Started = 3, Resumed = 4;
         internal int state;
-        internal int containerId;
         public Fragment() { }
         protected Fragment(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
@@ -71,9 +69,8 @@ namespace Android.Support.V4.App
                 {
                     case Created: OnAttach(Activity); Activity.OnAttachFragment(this); OnCreate(null); break;
                     case ActivityCreated:
-                        var container = containerId != 0 ? Activity.FindViewById(containerId) as ViewGroup : null;
-                        View = OnCreateView(OnGetLayoutInflater(null), container, null);
-                        if (View != null) { container?.AddView(View); OnViewCreated(View, null); }
+                        View = OnCreateView(OnGetLayoutInflater(null), null, null);
+                        if (View != null) OnViewCreated(View, null);
                         OnActivityCreated(null);
                         break;
                     case Started: OnStart(); break;
@@ -86,11 +83,7 @@ namespace Android.Support.V4.App
                 {
                     case Resumed: OnPause(); break;
                     case Started: OnStop(); break;
-                    case ActivityCreated:
-                        OnDestroyView();
-                        (View?.Parent as ViewGroup)?.RemoveView(View);
-                        View = null;
-                        break;
+                    case ActivityCreated: OnDestroyView(); View = null; break;
                     case Created: OnDestroy(); OnDetach(); break;
                 }
             }
@@ -152,18 +145,16 @@ namespace Android.Support.V4.App
     {
         readonly FragmentActivity activity;
         internal readonly List<Fragment> added = new();
-        readonly Stack<(string Name, List<(bool Add, Fragment Fragment)> Ops)> backStack = new();
         int state;
         internal FragmentManager(FragmentActivity activity) { this.activity = activity; }
 
         public IList<Fragment> Fragments => added.ToList();
-        public int BackStackEntryCount => backStack.Count;
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
         public Fragment FindFragmentByTag(string tag) => added.LastOrDefault(f => f.Tag == tag);
 
         internal void MoveTo(int target) { state = target; foreach (var f in added.ToList()) f.MoveTo(target); }
 
-        internal void Apply(List<(bool Add, Fragment Fragment)> ops, string backStackName, bool record)
+        internal void Apply(List<(bool Add, Fragment Fragment)> ops)
         {
             foreach (var (add, f) in ops)
             {
@@ -181,44 +172,30 @@ namespace Android.Support.V4.App
                     f.Activity = null; f.FragmentManager = null;
                 }
             }
-            if (record) backStack.Push((backStackName, ops));
         }
-
-        public bool PopBackStackImmediate()
-        {
-            if (backStack.Count == 0) return false;
-            var (_, ops) = backStack.Pop();
-            Apply(ops.AsEnumerable().Reverse().Select(o => (!o.Add, o.Fragment)).ToList(), null, false);
-            return true;
-        }
-        public void PopBackStack() => PopBackStackImmediate();
     }
 
     public class FragmentTransaction : Java.Lang.Object
     {
         readonly FragmentManager manager;
         readonly List<(bool Add, Fragment Fragment)> ops = new();
-        bool committed, addToBackStack;
-        string name;
+        bool committed;
         internal FragmentTransaction(FragmentManager manager) { this.manager = manager; }
 
-        public FragmentTransaction Add(Fragment fragment, string tag) => Add(0, fragment, tag);
-        public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag)
+        public FragmentTransaction Add(Fragment fragment, string tag)
         {
             if (fragment.Tag != null && tag != null && fragment.Tag != tag) throw new Java.Lang.IllegalStateException("Can't change tag of fragment " + fragment);
             fragment.Tag = tag ?? fragment.Tag;
-            fragment.containerId = containerViewId;
             ops.Add((true, fragment));
             return this;
         }
         public FragmentTransaction Remove(Fragment fragment) { ops.Add((false, fragment)); return this; }
-        public FragmentTransaction AddToBackStack(string name) { addToBackStack = true; this.name = name; return this; }
         public int Commit()
         {
             if (committed) throw new Java.Lang.IllegalStateException("commit already called");
             committed = true;
-            manager.Apply(ops, name, addToBackStack);
-            return addToBackStack ? manager.BackStackEntryCount - 1 : -1;
+            manager.Apply(ops);
+            return -1;
         }
     }
 
