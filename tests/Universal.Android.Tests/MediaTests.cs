@@ -282,8 +282,8 @@ namespace Universal.Android.Tests
             var view = new CameraView(activity, new XmlAttributeSet(xml));
             activity.SetContentView(view);
             Assert.Same(view, activity.FindViewById(global::Android.Resource.Id.Text1));
-            view.SetPreviewSize(800, 600);
-            Assert.Equal(800, view.Camera.GetParameters().PreviewSize.Width);
+            view.SetPreviewSize(1440, 1080);
+            Assert.Equal(1440, view.Camera.GetParameters().PreviewSize.Width);
             view.Measure(View.MeasureSpec.MakeMeasureSpec(1080, MeasureSpecMode.Exactly), View.MeasureSpec.MakeMeasureSpec(available, MeasureSpecMode.Exactly));
             view.Camera = null;
             Assert.Equal((width, height), (view.MeasuredWidth, view.MeasuredHeight));
@@ -339,7 +339,7 @@ namespace Universal.Android.Tests
             var recorder = new AudioRecorder(AudioSource.Mic, 8000, ChannelIn.Stereo, encoding, 1280);
             await Assert.ThrowsAsync<InvalidOperationException>(recorder.StopRecordingAsync);
             recorder.StartRecording();
-            await Task.Delay(50);
+            await Task.Delay(200);
             var result = await recorder.StopRecordingAsync();
             var stream = new MemoryStream();
             if (bits == 0)

@@ -37,7 +37,7 @@ namespace Android.Hardware
         {
             public const string FocusModeAuto = "auto", FocusModeContinuousPicture = "continuous-picture", FocusModeFixed = "fixed";
             internal int PreviewWidth = 640, PreviewHeight = 480, PictureWidth = 1280, PictureHeight = 960;
-            public IList<Size> SupportedPreviewSizes { get; } = new[] { (1920, 1080), (1280, 720), (800, 600), (640, 480), (320, 240) }.Select(s => new Size(null, s.Item1, s.Item2)).ToList();
+            public IList<Size> SupportedPreviewSizes { get; } = new[] { (1920, 1080), (1440, 1080), (1280, 720), (800, 600), (640, 480), (320, 240) }.Select(s => new Size(null, s.Item1, s.Item2)).ToList();
             public IList<Size> SupportedPictureSizes { get; } = new[] { (4000, 3000), (1920, 1080), (1280, 960), (640, 480) }.Select(s => new Size(null, s.Item1, s.Item2)).ToList();
             public IList<string> SupportedFocusModes { get; } = new List<string> { FocusModeAuto, FocusModeContinuousPicture, FocusModeFixed };
             public string FocusMode { get; set; } = FocusModeAuto;
