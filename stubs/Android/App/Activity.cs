@@ -13,7 +13,7 @@ using Java.Lang;
 
 namespace Android.App
 {
-    public enum Result { Canceled = 0, Ok = -1, FirstUser = 1 }
+    public enum Result { Canceled = 0, Ok = -1 }
 
     public class Fragment : Java.Lang.Object { }
     public class TaskStackBuilder : Java.Lang.Object { }
@@ -28,19 +28,14 @@ namespace Android.App
         Window window;
         Activity caller;
         int requestCode = -1;
-        Result resultCode = Result.Canceled;
-        Intent resultData;
         bool trackingBack, attached;
         readonly List<(int Code, Result Result, Intent Data)> pendingResults = new();
         ICharSequence title;
 
         public Activity() : base(null) { }
-        protected Activity(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public virtual Intent Intent { get; set; }
-        public override Context ApplicationContext => Application.Context;
         public Window Window => window ??= new Window(this);
-        public IWindowManager WindowManager => Window.WindowManager;
         public virtual MenuInflater MenuInflater => new MenuInflater(this);
         public bool IsFinishing { get; private set; }
         public bool IsDestroyed => state == State.Destroyed;
@@ -72,7 +67,7 @@ namespace Android.App
             activity.Intent = intent;
             activity.caller = from;
             activity.requestCode = requestCode;
-            if (monitor != null) monitor.Hit(activity, intent);
+            if (monitor != null) monitor.Hit(intent);
             var previous = Application.Stack.LastOrDefault();
             if (previous?.state == State.Resumed) { previous.OnUserLeaveHint(); previous.PerformPause(); }
             Application.Stack.Add(activity);
@@ -114,14 +109,11 @@ namespace Android.App
             else pendingResults.Add((code, result, data));
         }
 
-        public void SetResult(Result resultCode) => SetResult(resultCode, null);
-        public void SetResult(Result resultCode, Intent data) { this.resultCode = resultCode; resultData = data; }
-
         public virtual void Finish()
         {
             if (IsFinishing || state == State.Destroyed) return;
             IsFinishing = true;
-            if (caller != null && requestCode >= 0) caller.DeliverResult(requestCode, resultCode, resultData);
+            if (caller != null && requestCode >= 0) caller.DeliverResult(requestCode, Result.Canceled, null);
             if (state == State.Resumed) PerformPause();
             bool top = Application.Stack.LastOrDefault() == this;
             Application.Stack.Remove(this);
@@ -166,11 +158,6 @@ namespace Android.App
                 KeyEventActions.Up => OnKeyUp(e.KeyCode, e),
                 _ => OnKeyMultiple(e.KeyCode, e.RepeatCount, e),
             };
-        }
-        public virtual bool DispatchTouchEvent(MotionEvent ev)
-        {
-            if (ev.Action == MotionEventActions.Down) OnUserInteraction();
-            return Window.DecorView.DispatchTouchEvent(ev) || OnTouchEvent(ev);
         }
 
         public virtual void OnActionModeFinished(ActionMode mode) { }
@@ -278,7 +265,7 @@ namespace Android.App
         internal ActivityMonitor Check(Intent intent)
         {
             var m = monitors.FirstOrDefault(x => x.Matches(intent));
-            if (m != null && m.IsBlocking) m.Hit(null, intent);
+            if (m != null && m.IsBlocking) m.Hit(intent);
             return m;
         }
 
@@ -298,10 +285,9 @@ namespace Android.App
             public virtual ActivityResult OnStartActivity(Intent intent) => null;
             public bool IsBlocking { get; }
             public int Hits { get; private set; }
-            public Activity LastActivity { get; private set; }
             public List<Intent> Intents { get; } = new();
             internal bool Matches(Intent intent) => Filter?.Matches(intent) ?? (Result = OnStartActivity(intent)) != null;
-            internal void Hit(Activity activity, Intent intent) { Hits++; Intents.Add(intent); if (activity != null) LastActivity = activity; }
+            internal void Hit(Intent intent) { Hits++; Intents.Add(intent); }
         }
     }
 }

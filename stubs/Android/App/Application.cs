@@ -1,5 +1,4 @@
 // Stand-in for the Android platform: Application (the running app's root context and global state).
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using Android.Content;
@@ -13,8 +12,6 @@ namespace Android.App
         public static Instrumentation Instrumentation { get; private set; } = new Instrumentation();
 
         public Application() : base(new RootContext()) { }
-        protected Application(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public override Context ApplicationContext => this;
 
         internal static readonly List<Activity> Stack = new();
         public static IReadOnlyList<Activity> Activities => Stack;

@@ -8,15 +8,13 @@ using Android.Widget;
 
 namespace Android.Content
 {
-    public interface IDialogInterface : Android.Runtime.IJavaObject { void Cancel(); void Dismiss(); }
+    public interface IDialogInterface : Android.Runtime.IJavaObject { }
     public interface IDialogInterfaceOnCancelListener : Android.Runtime.IJavaObject { void OnCancel(IDialogInterface dialog); }
     public interface IDialogInterfaceOnDismissListener : Android.Runtime.IJavaObject { void OnDismiss(IDialogInterface dialog); }
-    public interface IDialogInterfaceOnClickListener : Android.Runtime.IJavaObject { void OnClick(IDialogInterface dialog, int which); }
     public enum DialogButtonType { Positive = -1, Negative = -2, Neutral = -3 }
     public class DialogClickEventArgs : EventArgs
     {
-        public DialogClickEventArgs(int which) { Which = which; }
-        public int Which { get; }
+        public DialogClickEventArgs(int which) { }
     }
 }
 
@@ -36,22 +34,14 @@ namespace Android.App
         }
         public Context Context { get; }
         public bool IsShowing { get; private set; }
-        public bool Cancelable { get; private set; } = true;
         public string Title { get; private set; }
         public event EventHandler DismissEvent, CancelEvent;
 
-        public void SetTitle(string title) => Title = title;
-        public void SetCancelable(bool flag) => Cancelable = flag;
         public void SetOnDismissListener(IDialogInterfaceOnDismissListener listener) => dismissListener = listener;
         public void SetOnCancelListener(IDialogInterfaceOnCancelListener listener) => cancelListener = listener;
-        public virtual void SetContentView(int layoutResID) { content.RemoveAllViews(); LayoutInflater.From(Context).Inflate(layoutResID, content, true); }
         public virtual void SetContentView(View view) { content.RemoveAllViews(); content.AddView(view); }
-        public View FindViewById(int id) => content.FindViewById(id);
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
-        protected virtual void OnStart() { }
-        protected virtual void OnStop() { }
-        public virtual void OnBackPressed() { if (Cancelable) Cancel(); }
 
         IWindowManager WindowManager => (IWindowManager)Context.GetSystemService(Context.WindowService);
 
@@ -59,7 +49,6 @@ namespace Android.App
         {
             if (IsShowing) return;
             if (!created) { created = true; OnCreate(null); }
-            OnStart();
             if (!added) { WindowManager.AddView(content, new WindowManagerLayoutParams(-1, -2)); added = true; }
             content.Visibility = ViewStates.Visible;
             IsShowing = true;
@@ -70,7 +59,6 @@ namespace Android.App
             if (!IsShowing) return;
             if (added) { WindowManager.RemoveView(content); added = false; }
             IsShowing = false;
-            OnStop();
             DismissEvent?.Invoke(this, EventArgs.Empty);
             dismissListener?.OnDismiss(this);
         }
@@ -87,10 +75,8 @@ namespace Android.App
         readonly Dictionary<int, (string Text, EventHandler<DialogClickEventArgs> Handler)> buttons = new();
         readonly Dictionary<int, Button> views = new();
         View custom;
-        string message;
 
         protected AlertDialog(Context context) : base(context) { }
-        public void SetMessage(string message) => this.message = message;
         public void SetView(View view) => custom = view;
         public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) => buttons[whichButton] = (text, handler);
         public Button GetButton(int whichButton) => views.TryGetValue(whichButton, out var b) ? b : null;
@@ -100,7 +86,6 @@ namespace Android.App
             base.OnCreate(savedInstanceState);
             var panel = new LinearLayout(Context) { Orientation = Orientation.Vertical };
             if (Title != null) panel.AddView(new TextView(Context) { Id = Android.Resource.Id.Title, Text = Title });
-            if (message != null) panel.AddView(new TextView(Context) { Id = Android.Resource.Id.Message, Text = message });
             if (custom != null) panel.AddView(custom);
             var bar = new LinearLayout(Context) { Orientation = Orientation.Horizontal };
             foreach (var which in new[] { (int)DialogButtonType.Neutral, (int)DialogButtonType.Negative, (int)DialogButtonType.Positive })
@@ -126,11 +111,8 @@ namespace Android.App
             public int Year { get; }
             public int MonthOfYear { get; }
             public int DayOfMonth { get; }
-            public DateTime Date => new DateTime(Year, MonthOfYear + 1, DayOfMonth);
         }
 
-        public DatePickerDialog(Context context, EventHandler<DateSetEventArgs> callBack, int year, int monthOfYear, int dayOfMonth)
-            : this(context, year, monthOfYear, dayOfMonth) { DateSet += callBack; }
         public DatePickerDialog(Context context, IOnDateSetListener listener, int year, int month, int dayOfMonth)
             : this(context, year, month, dayOfMonth) { if (listener != null) DateSet += (s, e) => listener.OnDateSet(e.View, e.Year, e.MonthOfYear, e.DayOfMonth); }
         DatePickerDialog(Context context, int year, int month, int day) : base(context)
@@ -158,14 +140,11 @@ namespace Android.App
         }
 
         readonly TimePicker picker;
-        public TimePickerDialog(Context context, EventHandler<TimeSetEventArgs> callBack, int hourOfDay, int minute, bool is24HourView)
-            : this(context, hourOfDay, minute, is24HourView) { TimeSet += callBack; }
         public TimePickerDialog(Context context, IOnTimeSetListener listener, int hourOfDay, int minute, bool is24HourView)
             : this(context, hourOfDay, minute, is24HourView) { if (listener != null) TimeSet += (s, e) => listener.OnTimeSet(e.View, e.HourOfDay, e.Minute); }
         TimePickerDialog(Context context, int hourOfDay, int minute, bool is24HourView) : base(context)
         {
             picker = new TimePicker(context);
-            picker.SetIs24HourView(new Java.Lang.Boolean(is24HourView));
             UpdateTime(hourOfDay, minute);
             SetView(picker);
             SetButton((int)DialogButtonType.Positive, "OK", (s, e) => TimeSet?.Invoke(this, new TimeSetEventArgs(picker, picker.Hour, picker.Minute)));

@@ -1,12 +1,11 @@
 // Stand-in for the Android platform: NotificationManager (keeps channels), Service, PreferenceActivity.
 using System.Collections.Generic;
-using System.Linq;
 using Android.Content;
 using Android.OS;
 
 namespace Android.App
 {
-    public enum NotificationImportance { Unspecified = -1000, None = 0, Min = 1, Low = 2, Default = 3, High = 4, Max = 5 }
+    public enum NotificationImportance { Default = 3, High = 4 }
 
     public class NotificationChannel : Java.Lang.Object
     {
@@ -26,16 +25,12 @@ namespace Android.App
             channels[channel.Id] = channel;
         }
         public NotificationChannel GetNotificationChannel(string channelId) => channels.TryGetValue(channelId, out var c) ? c : null;
-        public IList<NotificationChannel> NotificationChannels => channels.Values.ToList();
-        public void DeleteNotificationChannel(string channelId) => channels.Remove(channelId);
     }
 
     public abstract class Service : ContextWrapper
     {
         protected Service() : base(Application.Context) { }
         public abstract IBinder OnBind(Intent intent);
-        public virtual void OnCreate() { }
-        public virtual void OnDestroy() { }
     }
 }
 

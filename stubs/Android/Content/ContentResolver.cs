@@ -46,12 +46,8 @@ namespace Android.Net
 
     public class NetworkInfo : Java.Lang.Object, Android.OS.IParcelable
     {
-        public NetworkInfo(int type, int subtype, string typeName, string subtypeName) { Type = type; Subtype = subtype; TypeName = typeName; SubtypeName = subtypeName; }
-        public int Type { get; }
-        public int Subtype { get; }
+        public NetworkInfo(int type, int subtype, string typeName, string subtypeName) { TypeName = typeName; }
         public string TypeName { get; }
-        public string SubtypeName { get; }
-        public bool IsConnected { get; set; }
     }
 }
 
@@ -59,13 +55,9 @@ namespace Android.Database
 {
     public interface ICursor : Android.Runtime.IJavaObject
     {
-        int Count { get; }
-        int GetColumnIndex(string columnName);
         int GetColumnIndexOrThrow(string columnName);
         bool MoveToFirst();
-        bool MoveToNext();
         string GetString(int columnIndex);
-        long GetLong(int columnIndex);
         void Close();
     }
 
@@ -76,16 +68,12 @@ namespace Android.Database
         int position = -1;
         public MatrixCursor(string[] columnNames) { columns = columnNames; }
         public void AddRow(object[] columnValues) => rows.Add(columnValues);
-        public int Count => rows.Count;
-        public bool IsClosed { get; private set; }
         public int GetColumnIndex(string columnName) => Array.IndexOf(columns, columnName);
         public int GetColumnIndexOrThrow(string columnName) { var i = GetColumnIndex(columnName); return i >= 0 ? i : throw new Java.Lang.IllegalArgumentException("column '" + columnName + "' does not exist"); }
         public bool MoveToFirst() { position = 0; return rows.Count > 0; }
-        public bool MoveToNext() { position = Math.Min(position + 1, rows.Count); return position < rows.Count; }
         object Cell(int c) => position >= 0 && position < rows.Count ? rows[position][c] : throw new CursorIndexOutOfBoundsException(position, rows.Count);
         public string GetString(int columnIndex) => Cell(columnIndex)?.ToString();
-        public long GetLong(int columnIndex) => Convert.ToInt64(Cell(columnIndex) ?? 0L);
-        public void Close() => IsClosed = true;
+        public void Close() { }
     }
 
     public class CursorIndexOutOfBoundsException : Java.Lang.RuntimeException

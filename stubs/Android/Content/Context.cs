@@ -5,7 +5,6 @@ using System.Linq;
 using Android.App;
 using Android.Content.PM;
 using Android.Content.Res;
-using Android.OS;
 using Android.Util;
 
 namespace Android.Content
@@ -15,9 +14,7 @@ namespace Android.Content
         public const string WindowService = "window", InputMethodService = "input_method", VibratorService = "vibrator", NotificationService = "notification";
 
         protected Context() { }
-        protected Context(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
-        public virtual Context ApplicationContext => Application.Context;
         public virtual string PackageName => AppManifest.Package;
         public virtual ApplicationInfo ApplicationInfo => AppManifest.Info;
         public virtual Resources Resources => Resources.System;
@@ -38,9 +35,6 @@ namespace Android.Content
         public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => SharedPreferences.Get(name);
 
         public TypedArray ObtainStyledAttributes(IAttributeSet set, int[] attrs) => new TypedArray(this, set, attrs);
-        public TypedArray ObtainStyledAttributes(IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes) => new TypedArray(this, set, attrs);
-
-        public string GetString(int resId) => Resources.GetString(resId);
 
         public virtual Permission CheckSelfPermission(string permission) => Application.Granted.Contains(permission) ? Permission.Granted : Permission.Denied;
 
@@ -67,7 +61,6 @@ namespace Android.Content
     {
         Context baseContext;
         public ContextWrapper(Context @base) { baseContext = @base; }
-        protected ContextWrapper(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public Context BaseContext => baseContext;
         protected virtual void AttachBaseContext(Context @base) { baseContext = @base; }
         public override Resources Resources => baseContext?.Resources ?? base.Resources;
@@ -75,7 +68,7 @@ namespace Android.Content
 
     internal class RootContext : Context { }
 
-    public enum FileCreationMode { Private = 0, WorldReadable = 1, WorldWriteable = 2, Append = 0x8000 }
+    public enum FileCreationMode { }
 
     public interface ISharedPreferences : Android.Runtime.IJavaObject { }
 
@@ -85,7 +78,7 @@ namespace Android.Content
         public static SharedPreferences Get(string name) => all.TryGetValue(name ?? "", out var p) ? p : all[name ?? ""] = new SharedPreferences();
     }
 
-    public enum TrimMemory { Complete = 80, Moderate = 60, Background = 40, UiHidden = 20, RunningCritical = 15, RunningLow = 10, RunningModerate = 5 }
+    public enum TrimMemory { }
 
     // The app's AndroidManifest.xml, read from the first loaded assembly that embeds one.
     internal static class AppManifest
@@ -113,7 +106,7 @@ namespace Android.Content
         }
         public static string Package => (string)Document?.Root.Attribute("package") ?? "app";
         public static string[] Permissions => Document?.Root.Elements("uses-permission").Select(e => (string)e.Attribute(A + "name")).Where(p => p != null).ToArray() ?? new string[0];
-        public static ApplicationInfo Info => new ApplicationInfo { PackageName = Package };
+        public static ApplicationInfo Info => new ApplicationInfo();
         public static Java.IO.File Dir(string sub)
         {
             var f = new Java.IO.File(System.IO.Path.Combine(Root, sub));

@@ -18,14 +18,7 @@ namespace Android.Content
 
         public Intent() { }
         public Intent(string action) { Action = action; }
-        public Intent(string action, Android.Net.Uri uri) { Action = action; Data = uri; }
         public Intent(Context packageContext, Type type) { SetClass(packageContext, type); }
-        public Intent(Intent o)
-        {
-            Action = o.Action; Data = o.Data; Type = o.Type; Component = o.Component; ClipData = o.ClipData;
-            categories.UnionWith(o.categories);
-            if (o.extras != null) extras = new Bundle(o.extras);
-        }
 
         public string Action { get; set; }
         public Android.Net.Uri Data { get; set; }
@@ -38,7 +31,6 @@ namespace Android.Content
 
         public Intent SetData(Android.Net.Uri data) { Data = data; Type = null; return this; }
         public Intent SetType(string type) { Type = type; Data = null; return this; }
-        public Intent SetDataAndType(Android.Net.Uri data, string type) { Data = data; Type = type; return this; }
         public Intent AddCategory(string category) { categories.Add(category); return this; }
         public Intent SetClass(Context packageContext, Type type) { Component = new ComponentName(packageContext, type); return this; }
 
@@ -60,13 +52,11 @@ namespace Android.Content
         public Intent PutExtras(Bundle extras) { X.PutAll(extras); return this; }
         public Intent PutStringArrayListExtra(string name, IList<string> value) => Put(name, value);
 
-        public bool HasExtra(string name) => extras?.ContainsKey(name) == true;
         public string GetStringExtra(string name) => extras?.Read<string>(name, null);
         public bool GetBooleanExtra(string name, bool defaultValue) => extras == null ? defaultValue : extras.Read(name, defaultValue);
         public int GetIntExtra(string name, int defaultValue) => extras == null ? defaultValue : extras.Read(name, defaultValue);
         public IList<string> GetStringArrayListExtra(string name) => extras?.Read<IList<string>>(name, null);
         public Java.Lang.Object GetParcelableExtra(string name) => extras?.Read<Java.Lang.Object>(name, null) is IParcelable p ? (Java.Lang.Object)p : null;
-        public IParcelable[] GetParcelableArrayExtra(string name) => extras?.Read<IParcelable[]>(name, null);
         public Java.IO.ISerializable GetSerializableExtra(string name) => extras?.Read<Java.IO.ISerializable>(name, null);
 
         public override string ToString() => $"Intent {{ act={Action} dat={Data} typ={Type} cmp={Component?.ClassName} }}";
@@ -74,9 +64,7 @@ namespace Android.Content
 
     public sealed class ComponentName : Java.Lang.Object, IParcelable
     {
-        public ComponentName(Context context, Type type) { PackageName = context?.PackageName ?? AppManifest.Package; Type = type; ClassName = type.FullName; }
-        public ComponentName(string packageName, string className) { PackageName = packageName; ClassName = className; }
-        public string PackageName { get; }
+        public ComponentName(Context context, Type type) { Type = type; ClassName = type.FullName; }
         public string ClassName { get; }
         internal Type Type { get; }
     }
@@ -84,7 +72,6 @@ namespace Android.Content
     public class IntentFilter : Java.Lang.Object, IParcelable
     {
         readonly List<string> actions = new(), categories = new(), types = new();
-        public IntentFilter() { }
         public IntentFilter(string action) { AddAction(action); }
         public IntentFilter(string action, string dataType) { AddAction(action); AddDataType(dataType); }
         public void AddAction(string action) { if (!actions.Contains(action)) actions.Add(action); }
@@ -112,20 +99,16 @@ namespace Android.Content
     public abstract class BroadcastReceiver : Java.Lang.Object
     {
         protected BroadcastReceiver() { }
-        protected BroadcastReceiver(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public abstract void OnReceive(Context context, Intent intent);
     }
 
     public class ClipData : Java.Lang.Object, IParcelable
     {
         readonly List<Item> items = new();
-        public ClipData(string label, string[] mimeTypes, Item item) { Label = label; MimeTypes = mimeTypes; items.Add(item); }
-        public string Label { get; }
-        public string[] MimeTypes { get; }
+        public ClipData(string label, string[] mimeTypes, Item item) { items.Add(item); }
         public int ItemCount => items.Count;
         public Item GetItemAt(int index) => items[index];
         public void AddItem(Item item) => items.Add(item);
-        public static ClipData NewUri(ContentResolver resolver, string label, Android.Net.Uri uri) => new ClipData(label, new[] { resolver?.GetType(uri) ?? "text/uri-list" }, new Item(uri));
 
         public class Item : Java.Lang.Object
         {

@@ -8,27 +8,18 @@ namespace Android.Graphics
     public class Bitmap : Java.Lang.Object, Android.OS.IParcelable
     {
         public enum Config { Alpha8, Rgb565, Argb4444, Argb8888 }
-        public enum CompressFormat { Jpeg, Png, Webp }
+        public enum CompressFormat { Jpeg, Png }
 
         SKBitmap sk;
         internal Bitmap(SKBitmap bitmap, bool mutable) { sk = bitmap; IsMutable = mutable; }
         internal SKBitmap SK => sk ?? throw new Java.Lang.IllegalStateException("Can't call this method on a recycled bitmap");
 
         public bool IsMutable { get; }
-        public bool IsRecycled => sk == null;
         public int Width => SK.Width;
         public int Height => SK.Height;
-        public bool HasAlpha => SK.AlphaType != SKAlphaType.Opaque;
         public int GetPixel(int x, int y) { Check(x, y); return (int)(uint)SK.GetPixel(x, y); }
-        public void SetPixel(int x, int y, int color)
-        {
-            if (!IsMutable) throw new Java.Lang.IllegalStateException();
-            Check(x, y);
-            SK.SetPixel(x, y, (SKColor)(uint)color);
-        }
         void Check(int x, int y) { if (x < 0 || y < 0 || x >= Width || y >= Height) throw new Java.Lang.IllegalArgumentException(x < 0 || x >= Width ? "x must be < bitmap.width()" : "y must be < bitmap.height()"); }
         public Config GetConfig() => SK.ColorType switch { SKColorType.Alpha8 => Config.Alpha8, SKColorType.Rgb565 => Config.Rgb565, SKColorType.Argb4444 => Config.Argb4444, _ => Config.Argb8888 };
-        public void Recycle() { sk?.Dispose(); sk = null; }
 
         public Bitmap Copy(Config config, bool isMutable)
         {
@@ -57,9 +48,6 @@ namespace Android.Graphics
             b.Erase(ct == SKColorType.Rgb565 ? SKColors.Black : SKColors.Transparent);
             return new Bitmap(b, true);
         }
-
-        public static Bitmap CreateBitmap(Bitmap source) => CreateBitmap(source, 0, 0, source.Width, source.Height);
-        public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height) => CreateBitmap(source, x, y, width, height, null, false);
 
         public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height, Matrix m, bool filter)
         {
@@ -100,9 +88,6 @@ namespace Android.Graphics
             public bool InJustDecodeBounds;
             public int InSampleSize;
             public bool InMutable;
-            public int OutWidth;
-            public int OutHeight;
-            public string OutMimeType;
         }
 
         public static Bitmap DecodeStream(Stream stream) => DecodeStream(stream, null, null);
@@ -114,7 +99,6 @@ namespace Android.Graphics
             return Decode(ms.ToArray(), opts);
         }
 
-        public static Bitmap DecodeFile(string pathName) => DecodeFile(pathName, null);
         public static Bitmap DecodeFile(string pathName, Options opts) => File.Exists(pathName) ? Decode(File.ReadAllBytes(pathName), opts) : null;
 
         public static Bitmap DecodeByteArray(byte[] data, int offset, int length) => DecodeByteArray(data, offset, length, null);
@@ -122,14 +106,12 @@ namespace Android.Graphics
 
         static Bitmap Decode(byte[] bytes, Options o)
         {
-            if (o != null) { o.OutWidth = o.OutHeight = -1; o.OutMimeType = null; }
             using var data = SKData.CreateCopy(bytes);
             using var codec = SKCodec.Create(data);
             if (codec == null) return null;
             var sample = 1;
             while (o != null && sample * 2 <= o.InSampleSize) sample *= 2;
             int w = Math.Max(1, (codec.Info.Width + sample - 1) / sample), h = Math.Max(1, (codec.Info.Height + sample - 1) / sample);
-            if (o != null) { o.OutWidth = w; o.OutHeight = h; o.OutMimeType = "image/" + codec.EncodedFormat.ToString().ToLowerInvariant(); }
             if (o != null && o.InJustDecodeBounds) return null;
             var info = codec.Info.WithColorType(SKImageInfo.PlatformColorType).WithAlphaType(codec.Info.AlphaType == SKAlphaType.Opaque ? SKAlphaType.Opaque : SKAlphaType.Premul);
             var bitmap = SKBitmap.Decode(codec, info);
@@ -159,13 +141,11 @@ namespace Android.Graphics
         public int Save() => SK.Save();
         public void Restore() => SK.Restore();
         public void Translate(float dx, float dy) => SK.Translate(dx, dy);
-        public bool ClipRect(Rect rect) { SK.ClipRect(rect.ToSK()); return !SK.LocalClipBounds.IsEmpty; }
         public void DrawColor(Color color) => SK.DrawColor(color.ToSK());
         public void DrawColor(Color color, PorterDuff.Mode mode) => SK.DrawColor(color.ToSK(), (SKBlendMode)mode);
         public void DrawPath(Path path, Paint paint) => SK.DrawPath(path.P, paint.P);
         public void DrawLine(float startX, float startY, float stopX, float stopY, Paint paint) => SK.DrawLine(startX, startY, stopX, stopY, paint.P);
         public void DrawPoint(float x, float y, Paint paint) => SK.DrawPoint(x, y, paint.P);
-        public void DrawCircle(float cx, float cy, float radius, Paint paint) => SK.DrawCircle(cx, cy, radius, paint.P);
         public void DrawOval(RectF oval, Paint paint) => SK.DrawOval(oval.ToSK(), paint.P);
         public void DrawRect(RectF rect, Paint paint) => SK.DrawRect(rect.ToSK(), paint.P);
         public void DrawRect(Rect r, Paint paint) => SK.DrawRect(r.ToSK(), paint.P);
@@ -176,7 +156,6 @@ namespace Android.Graphics
             SK.DrawImage(image, left, top, paint?.P);
         }
         public void DrawBitmap(Bitmap bitmap, Rect src, Rect dst, Paint paint) => DrawBitmap(bitmap, src, dst.ToSK(), paint);
-        public void DrawBitmap(Bitmap bitmap, Rect src, RectF dst, Paint paint) => DrawBitmap(bitmap, src, dst.ToSK(), paint);
         void DrawBitmap(Bitmap bitmap, Rect src, SKRect dst, Paint paint)
         {
             using var image = SKImage.FromBitmap(bitmap.SK);

@@ -14,7 +14,6 @@ namespace Android.Graphics.Drawables
         public void SetBounds(int left, int top, int right, int bottom) { bounds = new Rect(left, top, right, bottom); }
         public abstract void Draw(Canvas canvas);
         public virtual void SetTint(int tintColor) => Tint = tintColor;
-        public virtual Drawable Mutate() => this;
     }
 
     public class ResourceDrawable : Drawable
@@ -30,7 +29,6 @@ namespace Android.Graphics.Drawables
 
     public class ColorDrawable : Drawable
     {
-        public ColorDrawable() { }
         public ColorDrawable(Color color) { Color = color; }
         public Color Color { get; set; }
         public override void Draw(Canvas canvas) => canvas.DrawRect(Bounds, new Paint { Color = Tint is int t ? new Color(t) : Color });
@@ -48,7 +46,6 @@ namespace Android.Graphics.Drawables
     public class ShapeDrawable : Drawable
     {
         int width, height;
-        public ShapeDrawable() : this(null) { }
         public ShapeDrawable(Shape s) { Shape = s; }
         public Shape Shape { get; set; }
         public Paint Paint { get; } = new Paint(PaintFlags.AntiAlias);

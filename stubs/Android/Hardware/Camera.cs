@@ -9,20 +9,12 @@ using SkiaSharp;
 
 namespace Android.Hardware
 {
-    public enum CameraFacing { Back = 0, Front = 1 }
-
     public class Camera : Java.Lang.Object
     {
         public interface IAutoFocusCallback : IJavaObject { void OnAutoFocus(bool success, Camera camera); }
         public interface IPictureCallback : IJavaObject { void OnPictureTaken(byte[] data, Camera camera); }
         public interface IPreviewCallback : IJavaObject { void OnPreviewFrame(byte[] data, Camera camera); }
         public interface IShutterCallback : IJavaObject { void OnShutter(); }
-
-        public class CameraInfo : Java.Lang.Object
-        {
-            public CameraFacing Facing { get; set; }
-            public int Orientation { get; set; }
-        }
 
         public class Size : Java.Lang.Object
         {
@@ -45,7 +37,6 @@ namespace Android.Hardware
             public Size PreviewSize => new Size(null, PreviewWidth, PreviewHeight);
             public Size PictureSize => new Size(null, PictureWidth, PictureHeight);
             public void SetPreviewSize(int width, int height) { PreviewWidth = width; PreviewHeight = height; }
-            public void SetPictureSize(int width, int height) { PictureWidth = width; PictureHeight = height; }
             internal Parameters Copy() => (Parameters)MemberwiseClone();
         }
 
@@ -60,12 +51,6 @@ namespace Android.Hardware
         Camera(int id) { this.id = id; }
 
         public static int NumberOfCameras => 2;
-        public static void GetCameraInfo(int cameraId, CameraInfo cameraInfo)
-        {
-            if (cameraId < 0 || cameraId >= NumberOfCameras) throw new Java.Lang.RuntimeException("Unknown camera ID");
-            cameraInfo.Facing = (CameraFacing)cameraId;
-            cameraInfo.Orientation = cameraId == 0 ? 90 : 270;
-        }
 
         public static Camera Open() => Open(0);
         public static Camera Open(int cameraId)
@@ -79,7 +64,6 @@ namespace Android.Hardware
 
         public int DisplayOrientation { get; private set; }
         public SurfaceTexture PreviewTexture { get; private set; }
-        public bool IsPreviewing => previewing;
 
         void Check() { if (released) throw new Java.Lang.RuntimeException("Camera is being used after Camera.release() was called"); }
 
@@ -112,7 +96,6 @@ namespace Android.Hardware
         public void SetPreviewCallback(IPreviewCallback cb) { Check(); previewCallback = cb; oneShot = withBuffer = false; }
         public void SetOneShotPreviewCallback(IPreviewCallback cb) { Check(); previewCallback = cb; oneShot = true; withBuffer = false; }
         public void SetPreviewCallbackWithBuffer(IPreviewCallback cb) { Check(); previewCallback = cb; oneShot = false; withBuffer = true; }
-        public void AddCallbackBuffer(byte[] callbackBuffer) { lock (buffers) buffers.Enqueue(callbackBuffer); }
 
         void Frame()
         {
@@ -142,8 +125,6 @@ namespace Android.Hardware
             if (!previewing) throw new Java.Lang.RuntimeException("autoFocus failed");
             cb?.OnAutoFocus(true, this);
         }
-
-        public void CancelAutoFocus() => Check();
 
         public void TakePicture(IShutterCallback shutter, IPictureCallback raw, IPictureCallback jpeg)
         {

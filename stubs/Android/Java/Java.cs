@@ -6,29 +6,14 @@ namespace Java.Lang
 {
     public class Object : IJavaObject, IDisposable
     {
-        static long nextHandle;
-        readonly IntPtr handle;
-        public Object() { handle = new IntPtr(System.Threading.Interlocked.Increment(ref nextHandle)); }
-        public Object(IntPtr javaReference, JniHandleOwnership transfer) { handle = javaReference != IntPtr.Zero ? javaReference : new IntPtr(System.Threading.Interlocked.Increment(ref nextHandle)); }
-        public IntPtr Handle => handle;
+        public Object() { }
+        public Object(IntPtr javaReference, JniHandleOwnership transfer) { }
         public void Dispose() { Dispose(true); GC.SuppressFinalize(this); }
         protected virtual void Dispose(bool disposing) { }
     }
 
-    public interface IRunnable : IJavaObject { void Run(); }
-
-    public class Runnable : Object, IRunnable
-    {
-        readonly Action action;
-        public Runnable(Action action) { this.action = action; }
-        public void Run() => action?.Invoke();
-    }
-
     public interface ICharSequence : IJavaObject
     {
-        int Length();
-        char CharAt(int index);
-        ICharSequence SubSequenceFormatted(int start, int end);
         string ToString();
     }
 
@@ -36,9 +21,6 @@ namespace Java.Lang
     {
         readonly string value;
         public String(string value) { this.value = value ?? ""; }
-        public int Length() => value.Length;
-        public char CharAt(int index) => value[index];
-        public ICharSequence SubSequenceFormatted(int start, int end) => new String(value.Substring(start, end - start));
         public override string ToString() => value;
         public override bool Equals(object obj) => obj is String s && s.value == value;
         public override int GetHashCode() => value.GetHashCode();
@@ -58,26 +40,18 @@ namespace Java.Lang
         public override string ToString() => sb.ToString();
     }
 
-    public sealed class Boolean : Object
-    {
-        readonly bool value;
-        public Boolean(bool value) { this.value = value; }
-        public bool BooleanValue() => value;
-    }
-
     public sealed class Class : Object
     {
         Class(Type type) { Type = type; }
         internal Type Type { get; }
         public static Class FromType(Type type) => new Class(type);
-        public string Name => Type.FullName;
     }
 
     public class Throwable : System.Exception { public Throwable() { } public Throwable(string message) : base(message) { } }
     public class Exception : Throwable { public Exception() { } public Exception(string message) : base(message) { } }
     public class RuntimeException : Exception { public RuntimeException() { } public RuntimeException(string message) : base(message) { } }
     public class IllegalArgumentException : RuntimeException { public IllegalArgumentException() { } public IllegalArgumentException(string message) : base(message) { } }
-    public class IllegalStateException : RuntimeException { public IllegalStateException() { } public IllegalStateException(string message) : base(message) { } }
+    public class IllegalStateException : RuntimeException { public IllegalStateException(string message) : base(message) { } }
     public class StringIndexOutOfBoundsException : RuntimeException { }
     public class NullPointerException : RuntimeException { public NullPointerException() { } public NullPointerException(string message) : base(message) { } }
 }
@@ -97,17 +71,10 @@ namespace Java.IO
         public string Path { get; }
         public string AbsolutePath => System.IO.Path.GetFullPath(Path);
         public string Name => System.IO.Path.GetFileName(Path);
-        public File ParentFile => System.IO.Path.GetDirectoryName(Path) is string p ? new File(p) : null;
         public bool IsDirectory => System.IO.Directory.Exists(Path);
         public bool Exists() => System.IO.File.Exists(Path) || IsDirectory;
         public long Length() => System.IO.File.Exists(Path) ? new System.IO.FileInfo(Path).Length : 0;
         public bool Mkdirs() { if (Exists()) return false; System.IO.Directory.CreateDirectory(Path); return true; }
-        public bool Delete()
-        {
-            if (System.IO.File.Exists(Path)) { System.IO.File.Delete(Path); return true; }
-            if (IsDirectory && System.IO.Directory.GetFileSystemEntries(Path).Length == 0) { System.IO.Directory.Delete(Path); return true; }
-            return false;
-        }
         public override string ToString() => Path;
         public override bool Equals(object obj) => obj is File f && f.Path == Path;
         public override int GetHashCode() => Path.GetHashCode();

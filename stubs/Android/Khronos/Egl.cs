@@ -23,7 +23,6 @@ namespace Javax.Microedition.Khronos.Egl
     {
         public const int EglAlphaSize = 0x3021, EglBlueSize = 0x3022, EglGreenSize = 0x3023, EglRedSize = 0x3024, EglNone = 0x3038, EglRenderableType = 0x3040;
         public static readonly Java.Lang.Object EglDefaultDisplay = new Java.Lang.Object();
-        public static readonly EGLDisplay EglNoDisplay = new EGLDisplay();
         public static readonly EGLContext EglNoContext = new EGLContext();
         public static readonly EGLSurface EglNoSurface = new EGLSurface();
     }

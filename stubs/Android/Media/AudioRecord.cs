@@ -7,12 +7,12 @@ using System.Threading.Tasks;
 
 namespace Android.Media
 {
-    public enum AudioSource { Default = 0, Mic = 1, VoiceUplink = 2, VoiceDownlink = 3, VoiceCall = 4, Camcorder = 5, VoiceRecognition = 6, VoiceCommunication = 7 }
-    [Flags] public enum ChannelIn { Default = 1, Left = 4, Right = 8, Front = 16, Mono = 16, Stereo = 12 }
-    public enum Encoding { Invalid = 0, Default = 1, Pcm16bit = 2, Pcm8bit = 3, PcmFloat = 4 }
+    public enum AudioSource { Mic = 1 }
+    [Flags] public enum ChannelIn { Default = 1, Left = 4, Right = 8, Mono = 16, Stereo = 12 }
+    public enum Encoding { Default = 1, Pcm16bit = 2, Pcm8bit = 3, PcmFloat = 4 }
     public enum State { Uninitialized = 0, Initialized = 1 }
     public enum RecordState { Stopped = 1, Recording = 3 }
-    public enum TrackStatus { Success = 0, Error = -1, ErrorBadValue = -2, ErrorInvalidOperation = -3 }
+    public enum TrackStatus { ErrorBadValue = -2, ErrorInvalidOperation = -3 }
 
     public class AudioRecord : Java.Lang.Object
     {
@@ -29,21 +29,15 @@ namespace Android.Media
             frameSize = FrameSize(sampleRateInHz, channelConfig, audioFormat);
             if (frameSize <= 0) throw new Java.Lang.IllegalArgumentException("Invalid audio parameters");
             if (bufferSizeInBytes < frameSize || bufferSizeInBytes % frameSize != 0) throw new Java.Lang.IllegalArgumentException("Invalid audio buffer size " + bufferSizeInBytes);
-            AudioSource = audioSource;
             SampleRate = sampleRateInHz;
-            ChannelConfiguration = channelConfig;
             AudioFormat = audioFormat == Encoding.Default ? Encoding.Pcm16bit : audioFormat;
             ChannelCount = channelConfig == ChannelIn.Stereo ? 2 : 1;
-            BufferSizeInFrames = bufferSizeInBytes / frameSize;
             State = State.Initialized;
         }
 
-        public AudioSource AudioSource { get; }
         public int SampleRate { get; }
-        public ChannelIn ChannelConfiguration { get; }
         public Encoding AudioFormat { get; }
         public int ChannelCount { get; }
-        public int BufferSizeInFrames { get; }
         public State State { get; private set; }
         public RecordState RecordingState { get; private set; } = RecordState.Stopped;
 
@@ -100,16 +94,6 @@ namespace Android.Media
             Fill(audioData, offsetInBytes, n);
             delivered += n;
             return n;
-        }
-
-        public int Read(short[] audioData, int offsetInShorts, int sizeInShorts)
-        {
-            if (audioData == null || offsetInShorts < 0 || sizeInShorts < 0 || offsetInShorts + sizeInShorts > audioData.Length) return (int)TrackStatus.ErrorBadValue;
-            var bytes = new byte[sizeInShorts * 2];
-            int n = Read(bytes, 0, bytes.Length);
-            if (n < 0) return n;
-            Buffer.BlockCopy(bytes, 0, audioData, offsetInShorts * 2, n);
-            return n / 2;
         }
 
         public Task<int> ReadAsync(byte[] audioData, int offsetInBytes, int sizeInBytes) => Task.Run(() => Read(audioData, offsetInBytes, sizeInBytes));

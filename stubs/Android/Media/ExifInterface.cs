@@ -10,11 +10,11 @@ using MetadataExtractor.Formats.Jpeg;
 
 namespace Android.Media
 {
-    public enum Orientation { Undefined = 0, Normal = 1, FlipHorizontal = 2, Rotate180 = 3, FlipVertical = 4, Transpose = 5, Rotate90 = 6, Transverse = 7, Rotate270 = 8 }
+    public enum Orientation { Normal = 1, Rotate180 = 3, Rotate90 = 6, Rotate270 = 8 }
 
     public class ExifInterface : Java.Lang.Object
     {
-        public const string TagOrientation = "Orientation", TagImageWidth = "ImageWidth", TagImageLength = "ImageLength", TagMake = "Make", TagModel = "Model", TagDatetime = "DateTime";
+        public const string TagOrientation = "Orientation", TagImageWidth = "ImageWidth", TagImageLength = "ImageLength";
 
         // name, IFD (0 primary, 1 Exif, 2 GPS), tag id, TIFF type (1 byte, 2 ascii, 3 short, 4 long, 5 rational, 7 undefined)
         static readonly (string Name, int Ifd, int Id, int Type)[] Tags =

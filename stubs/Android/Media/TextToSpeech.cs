@@ -6,8 +6,8 @@ using Android.Runtime;
 
 namespace Android.Speech.Tts
 {
-    public enum OperationResult { Success = 0, Error = -1, Stopped = -2 }
-    public enum QueueMode { Flush = 0, Add = 1 }
+    public enum OperationResult { Success = 0, Error = -1 }
+    public enum QueueMode { Flush = 0 }
 
     public abstract class UtteranceProgressListener : Java.Lang.Object
     {
@@ -24,7 +24,6 @@ namespace Android.Speech.Tts
 
         readonly object gate = new object();
         readonly bool ready;
-        bool shutDown;
         int flushes;
         Task queue = Task.CompletedTask;
         UtteranceProgressListener listener;
@@ -40,14 +39,14 @@ namespace Android.Speech.Tts
 
         public OperationResult Speak(string text, QueueMode queueMode, Bundle @params, string utteranceId)
         {
-            if (!ready || shutDown) return OperationResult.Error;
+            if (!ready) return OperationResult.Error;
             lock (gate)
             {
                 if (queueMode == QueueMode.Flush) flushes++;
                 int flush = flushes;
                 queue = queue.ContinueWith(_ =>
                 {
-                    if (flush != flushes || shutDown) return;
+                    if (flush != flushes) return;
                     var l = listener;
                     l?.OnStart(utteranceId);
                     l?.OnDone(utteranceId);
@@ -55,8 +54,5 @@ namespace Android.Speech.Tts
             }
             return OperationResult.Success;
         }
-
-        public OperationResult Stop() { lock (gate) flushes++; return OperationResult.Success; }
-        public void Shutdown() { shutDown = true; Stop(); }
     }
 }

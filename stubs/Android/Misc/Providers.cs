@@ -1,5 +1,4 @@
 // Stand-in for the Android platform: Android.Provider (Settings.Secure, MediaStore, DocumentsContract) and Android.Speech.RecognizerIntent.
-using System.Linq;
 using Android.Content;
 using Uri = Android.Net.Uri;
 
@@ -54,7 +53,6 @@ namespace Android.Provider
             if (p.Count >= 4 && p[0] == "tree" && p[2] == "document") return p[3];
             throw new Java.Lang.IllegalArgumentException("Invalid URI: " + documentUri);
         }
-        public static Uri BuildDocumentUri(string authority, string documentId) => Uri.Parse("content://" + authority + "/document/" + Uri.Encode(documentId));
     }
 }
 

@@ -9,11 +9,11 @@ namespace Android
         }
         public sealed partial class Color
         {
-            public const int DarkerGray = 0x01060000, White = 0x0106000b, Black = 0x0106000c, Transparent = 0x0106000d;
+            public const int White = 0x0106000b, Black = 0x0106000c;
         }
         public sealed partial class Id
         {
-            public const int Content = 0x01020002, Message = 0x0102000b, Text1 = 0x01020014, Title = 0x01020016, Button1 = 0x01020019, Button2 = 0x0102001a, Button3 = 0x0102001b;
+            public const int Content = 0x01020002, Text1 = 0x01020014, Title = 0x01020016, Button1 = 0x01020019;
         }
         public sealed partial class Layout
         {

@@ -12,17 +12,9 @@ namespace Android.OS
     public class BaseBundle : Java.Lang.Object
     {
         internal readonly Dictionary<string, object> Map = new();
-        public int Size() => Map.Count;
-        public bool ContainsKey(string key) => Map.ContainsKey(key);
-        public void Remove(string key) => Map.Remove(key);
         internal T Read<T>(string key, T def) => Map.TryGetValue(key, out var v) && v is T t ? t : def;
         public Java.Lang.Object Get(string key) => Map.TryGetValue(key, out var v) ? v as Java.Lang.Object ?? (v is string s ? new Java.Lang.String(s) : null) : null;
         public void PutString(string key, string value) => Map[key] = value;
-        public void PutInt(string key, int value) => Map[key] = value;
-        public void PutBoolean(string key, bool value) => Map[key] = value;
-        public string GetString(string key) => Read<string>(key, null);
-        public int GetInt(string key, int defaultValue = 0) => Read(key, defaultValue);
-        public bool GetBoolean(string key, bool defaultValue = false) => Read(key, defaultValue);
     }
 
     public sealed class Bundle : BaseBundle, IParcelable
@@ -30,13 +22,11 @@ namespace Android.OS
         public Bundle() { }
         public Bundle(Bundle b) { if (b != null) PutAll(b); }
         public void PutAll(Bundle b) { foreach (var kv in b.Map) Map[kv.Key] = kv.Value; }
-        public void PutParcelable(string key, IParcelable value) => Map[key] = value;
-        public Java.Lang.Object GetParcelable(string key) => Read<Java.Lang.Object>(key, null);
     }
 
     public sealed class PersistableBundle : BaseBundle { }
 
-    public enum BuildVersionCodes { Base = 1, Kitkat = 19, Lollipop = 21, M = 23, N = 24, O = 26, P = 28, Q = 29 }
+    public enum BuildVersionCodes { Kitkat = 19, N = 24, O = 26, P = 28 }
 
     public static class Build
     {
@@ -48,7 +38,7 @@ namespace Android.OS
 
     public static class Environment
     {
-        public const string DirectoryDcim = "DCIM", DirectoryPictures = "Pictures", DirectoryDownloads = "Download";
+        public const string DirectoryDcim = "DCIM";
         public static Java.IO.File ExternalStorageDirectory => Android.Content.AppManifest.Dir("external");
         public static Java.IO.File GetExternalStoragePublicDirectory(string type) => new Java.IO.File(ExternalStorageDirectory, type);
     }
@@ -96,21 +86,19 @@ namespace Android.OS
     public class VibrationEffect : Java.Lang.Object
     {
         public const int DefaultAmplitude = -1;
-        VibrationEffect(long ms, int amplitude) { Timing = ms; Amplitude = amplitude; }
+        VibrationEffect(long ms) { Timing = ms; }
         public long Timing { get; }
-        public int Amplitude { get; }
         public static VibrationEffect CreateOneShot(long milliseconds, int amplitude)
         {
             if (milliseconds <= 0) throw new Java.Lang.IllegalArgumentException("Timing must be > 0");
             if (amplitude != DefaultAmplitude && (amplitude < 1 || amplitude > 255)) throw new Java.Lang.IllegalArgumentException("amplitude must either be DEFAULT_AMPLITUDE, or between 1 and 255 inclusive");
-            return new VibrationEffect(milliseconds, amplitude);
+            return new VibrationEffect(milliseconds);
         }
     }
 
     public sealed class StrictMode : Java.Lang.Object
     {
-        public static VmPolicy CurrentVmPolicy { get; private set; }
-        public static void SetVmPolicy(VmPolicy policy) => CurrentVmPolicy = policy;
+        public static void SetVmPolicy(VmPolicy policy) { }
         public sealed class VmPolicy : Java.Lang.Object
         {
             public sealed class Builder : Java.Lang.Object

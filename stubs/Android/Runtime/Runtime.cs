@@ -3,9 +3,9 @@ using System;
 
 namespace Android.Runtime
 {
-    public interface IJavaObject : IDisposable { IntPtr Handle { get; } }
+    public interface IJavaObject : IDisposable { }
 
-    public enum JniHandleOwnership { DoNotTransfer = 0, TransferLocalRef = 1, TransferGlobalRef = 2 }
+    public enum JniHandleOwnership { }
 
     [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue)]
     public sealed class GeneratedEnumAttribute : Attribute { }

@@ -13,11 +13,8 @@ namespace Android.Text
 
     public class TextChangedEventArgs : System.EventArgs
     {
-        public TextChangedEventArgs(System.Collections.Generic.IEnumerable<char> text, int start, int beforeCount, int afterCount) { Text = text; Start = start; BeforeCount = beforeCount; AfterCount = afterCount; }
+        public TextChangedEventArgs(System.Collections.Generic.IEnumerable<char> text, int start, int beforeCount, int afterCount) { Text = text; }
         public System.Collections.Generic.IEnumerable<char> Text { get; }
-        public int Start { get; }
-        public int BeforeCount { get; }
-        public int AfterCount { get; }
     }
 
     public class SpannedString : Object, ISpanned
@@ -25,9 +22,6 @@ namespace Android.Text
         readonly string text;
         public SpannedString(ICharSequence source) { text = source?.ToString() ?? ""; }
         internal SpannedString(string text) { this.text = text ?? ""; }
-        public int Length() => text.Length;
-        public char CharAt(int index) => text[index];
-        public ICharSequence SubSequenceFormatted(int start, int end) => new SpannedString(text.Substring(start, end - start));
         public override string ToString() => text;
     }
 }

@@ -1,5 +1,4 @@
 // Stand-in for the Android platform: Android.Util (attribute sets, metrics, log).
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -10,7 +9,6 @@ namespace Android.Util
         int AttributeCount { get; }
         string GetAttributeName(int index);
         string GetAttributeValue(int index);
-        string GetAttributeValue(string namespaceUri, string name);
     }
 
     public class XmlAttributeSet : Java.Lang.Object, IAttributeSet
@@ -20,9 +18,6 @@ namespace Android.Util
         public int AttributeCount => items.Count;
         public string GetAttributeName(int index) => items[index].Key;
         public string GetAttributeValue(int index) => items[index].Value;
-        public string GetAttributeValue(string name) { foreach (var kv in items) if (kv.Key == name) return kv.Value; return null; }
-        public string GetAttributeValue(string namespaceUri, string name) =>
-            GetAttributeValue(namespaceUri != null && namespaceUri.EndsWith("/android") ? "android:" + name : name);
     }
 }
 
@@ -39,11 +34,8 @@ namespace Android.Util
 
     public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2 }
 
-    public enum DataType { Null = 0, Reference = 1, Dimension = 5 }
-
     public class TypedValue : Java.Lang.Object
     {
-        public DataType Type { get; set; }
         public int Data { get; set; }
         public static float ApplyDimension(ComplexUnitType unit, float value, DisplayMetrics metrics) => unit switch
         {

@@ -1,45 +1,29 @@
 // Stand-in for the Android platform: view animations (Android.Views.Animations), stepped through their time at once by View.StartAnimation.
 using System;
-using Android.Content;
 using Android.Runtime;
-using Android.Util;
 
 namespace Android.Views.Animations
 {
-    public enum Dimension { Absolute = 0, RelativeToSelf = 1, RelativeToParent = 2 }
+    public enum Dimension { RelativeToSelf = 1, RelativeToParent = 2 }
 
-    public class Transformation : Java.Lang.Object
-    {
-        public float Alpha { get; set; } = 1;
-    }
+    public class Transformation : Java.Lang.Object { }
 
     public abstract class Animation : Java.Lang.Object
     {
-        public interface IAnimationListener : IJavaObject
-        {
-            void OnAnimationStart(Animation animation);
-            void OnAnimationEnd(Animation animation);
-            void OnAnimationRepeat(Animation animation);
-        }
-
         long startTime = -1;
         bool started, ended;
-        IAnimationListener listener;
 
         protected Animation() { }
-        protected Animation(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public virtual long Duration { get; set; }
         public virtual long StartOffset { get; set; }
         public virtual long StartTime { get => startTime; set { startTime = value; started = ended = false; } }
-        public bool HasStarted => started;
         public bool HasEnded => ended;
-        public void SetAnimationListener(IAnimationListener listener) => this.listener = listener;
 
         protected virtual void ApplyTransformation(float interpolatedTime, Transformation t) { }
         public virtual void Cancel()
         {
-            if (started && !ended) { ended = true; listener?.OnAnimationEnd(this); }
+            if (started && !ended) ended = true;
             startTime = long.MinValue;
         }
         public virtual long ComputeDurationHint() => StartOffset + Duration;
@@ -52,13 +36,13 @@ namespace Android.Views.Animations
             bool expired = normalized >= 1f;
             if (normalized >= 0f)
             {
-                if (!started) { started = true; listener?.OnAnimationStart(this); }
+                if (!started) started = true;
                 normalized = Math.Min(normalized, 1f);
                 EnsureInterpolator();
                 float interpolated = (float)(Math.Cos((normalized + 1) * Math.PI) / 2.0 + 0.5);
                 ApplyTransformation(interpolated, outTransformation);
             }
-            if (expired && !ended) { ended = true; listener?.OnAnimationEnd(this); }
+            if (expired && !ended) ended = true;
             return !expired;
         }
         public virtual bool GetTransformation(long currentTime, Transformation outTransformation, float scale) => GetTransformation(currentTime, outTransformation);

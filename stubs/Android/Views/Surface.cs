@@ -18,7 +18,6 @@ namespace Android.Views
     public interface ISurfaceHolder : IJavaObject
     {
         void AddCallback(ISurfaceHolderCallback callback);
-        void RemoveCallback(ISurfaceHolderCallback callback);
         Canvas LockCanvas();
         void UnlockCanvasAndPost(Canvas canvas);
         void SetFormat(Format format);
@@ -27,11 +26,7 @@ namespace Android.Views
     public class SurfaceView : View
     {
         readonly SurfaceHolderImpl holder;
-        public SurfaceView(Context context) : base(context) { holder = new SurfaceHolderImpl(this); }
         public SurfaceView(Context context, IAttributeSet attrs) : base(context, attrs) { holder = new SurfaceHolderImpl(this); }
-        public SurfaceView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { holder = new SurfaceHolderImpl(this); }
-        public SurfaceView(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes) { holder = new SurfaceHolderImpl(this); }
-        protected SurfaceView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { holder = new SurfaceHolderImpl(this); }
 
         public ISurfaceHolder Holder => holder;
         public void SetZOrderOnTop(bool onTop) { }
@@ -49,10 +44,9 @@ namespace Android.Views
             internal Bitmap Surface;
             public SurfaceHolderImpl(SurfaceView view) { this.view = view; }
             public void AddCallback(ISurfaceHolderCallback callback) { if (!callbacks.Contains(callback)) callbacks.Add(callback); }
-            public void RemoveCallback(ISurfaceHolderCallback callback) => callbacks.Remove(callback);
             public void SetFormat(Format format) => this.format = format;
             public Canvas LockCanvas() => Surface == null ? null : new Canvas(Surface);
-            public void UnlockCanvasAndPost(Canvas canvas) => view.Invalidate();
+            public void UnlockCanvasAndPost(Canvas canvas) { }
             Bitmap NewSurface() => Bitmap.CreateBitmap(Math.Max(1, view.Width), Math.Max(1, view.Height), Bitmap.Config.Argb8888);
             internal void Create()
             {
@@ -85,7 +79,6 @@ namespace Android.Views
         protected TextureView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public SurfaceTexture SurfaceTexture { get; private set; }
-        public bool IsAvailable => SurfaceTexture != null;
         public event EventHandler<SurfaceTextureAvailableEventArgs> SurfaceTextureAvailable;
 
         protected override void OnAttachedToWindow()
@@ -95,27 +88,19 @@ namespace Android.Views
             {
                 if (SurfaceTexture != null || root == null) return;
                 SurfaceTexture = new SurfaceTexture(0);
-                SurfaceTexture.SetDefaultBufferSize(Width, Height);
                 SurfaceTextureAvailable?.Invoke(this, new SurfaceTextureAvailableEventArgs(SurfaceTexture, Width, Height));
             });
         }
-        protected override void OnSizeChanged(int w, int h, int oldw, int oldh) { base.OnSizeChanged(w, h, oldw, oldh); SurfaceTexture?.SetDefaultBufferSize(w, h); }
         protected override void OnDetachedFromWindow() { SurfaceTexture = null; base.OnDetachedFromWindow(); }
 
-        public class SurfaceTextureAvailableEventArgs : EventArgs
-        {
-            public SurfaceTextureAvailableEventArgs(SurfaceTexture surface, int width, int height) { Surface = surface; Width = width; Height = height; }
-            public SurfaceTexture Surface { get; }
-            public int Width { get; }
-            public int Height { get; }
-        }
+        public class SurfaceTextureAvailableEventArgs : EventArgs { public SurfaceTextureAvailableEventArgs(SurfaceTexture surface, int width, int height) { } }
     }
 }
 
 namespace Android.Views.InputMethods
 {
-    public enum ShowFlags { Implicit = 1, Forced = 2 }
-    public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1, NotAlways = 2 }
+    public enum ShowFlags { Implicit = 1 }
+    public enum HideSoftInputFlags { None = 0 }
 
     // Records the soft keyboard requests: IsAcceptingText tells whether it was last shown for a focused view.
     public class InputMethodManager : Java.Lang.Object

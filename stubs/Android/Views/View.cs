@@ -14,17 +14,16 @@ namespace Android.Views
 {
     public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
     public enum MeasureSpecMode { Unspecified = 0, Exactly = 0x40000000, AtMost = int.MinValue }
-    public enum FocusSearchDirection { Backward = 1, Forward = 2, Left = 17, Up = 33, Right = 66, Down = 130 }
+    public enum FocusSearchDirection { Down = 130 }
     [Flags]
     public enum GravityFlags
     {
-        NoGravity = 0, CenterHorizontal = 1, Left = 3, Right = 5, FillHorizontal = 7, HorizontalGravityMask = 7, CenterVertical = 16, Center = 17,
-        Top = 48, Bottom = 80, FillVertical = 112, VerticalGravityMask = 112, Fill = 119, Start = 8388611, End = 8388613
+        NoGravity = 0, CenterHorizontal = 1, Left = 3, Right = 5, FillHorizontal = 7, CenterVertical = 16, Center = 17,
+        Top = 48, Bottom = 80, FillVertical = 112, Fill = 119, Start = 8388611
     }
 
     public interface IViewParent : IJavaObject
     {
-        IViewParent Parent { get; }
         void RequestDisallowInterceptTouchEvent(bool disallowIntercept);
         void RequestLayout();
     }
@@ -39,16 +38,15 @@ namespace Android.Views
         internal int left, top, right, bottom;
         int measuredWidth, measuredHeight, minWidth, minHeight, scrollX, scrollY;
         int paddingLeft, paddingTop, paddingRight, paddingBottom;
-        bool laidOut, pressed, focused, longPressed;
+        bool laidOut, pressed, focused;
         internal bool windowSized;
         ViewStates visibility;
         float alpha = 1, translationX, translationY;
         Drawable background;
-        internal bool clickable, longClickable, focusable, focusableInTouchMode;
+        internal bool clickable, focusable, focusableInTouchMode;
         IOnTouchListener touchListener;
         EventHandler<TouchEventArgs> touch;
         EventHandler click;
-        EventHandler<LongClickEventArgs> longClick;
 
         public View(Context context) { Context = context; }
         public View(Context context, IAttributeSet attrs) : this(context, attrs, 0, 0) { }
@@ -99,25 +97,20 @@ namespace Android.Views
                 bool relayout = visibility == ViewStates.Gone || value == ViewStates.Gone;
                 visibility = value;
                 if (value != ViewStates.Visible && focused) ClearFocus();
-                if (relayout) RequestLayout(); else Invalidate();
+                if (relayout) RequestLayout();
             }
         }
         public virtual bool Enabled { get; set; } = true;
-        public virtual bool Clickable { get => clickable; set => clickable = value; }
-        public virtual bool LongClickable { get => longClickable; set => longClickable = value; }
-        public virtual bool Focusable { get => focusable; set { focusable = value; if (!value) { focusableInTouchMode = false; if (focused) ClearFocus(); } } }
         public virtual bool FocusableInTouchMode { get => focusableInTouchMode; set { focusableInTouchMode = value; if (value) focusable = true; else if (focused) ClearFocus(); } }
-        public virtual bool Pressed { get => pressed; set { if (pressed != value) { pressed = value; Invalidate(); } } }
+        public virtual bool Pressed { get => pressed; set => pressed = value; }
         public virtual bool VerticalScrollBarEnabled { get; set; } = true;
         public virtual bool HorizontalScrollBarEnabled { get; set; } = true;
 
-        public float Alpha { get => alpha; set { alpha = value; Invalidate(); } }
-        public float TranslationX { get => translationX; set { translationX = value; Invalidate(); } }
-        public float TranslationY { get => translationY; set { translationY = value; Invalidate(); } }
+        public float Alpha { get => alpha; set => alpha = value; }
         public virtual float GetX() => left + translationX;
         public virtual float GetY() => top + translationY;
-        public virtual void SetX(float x) => TranslationX = x - left;
-        public virtual void SetY(float y) => TranslationY = y - top;
+        public virtual void SetX(float x) => translationX = x - left;
+        public virtual void SetY(float y) => translationY = y - top;
 
         public int Left { get => left; set => SetFrame(value, top, right, bottom); }
         public int Top { get => top; set => SetFrame(left, value, right, bottom); }
@@ -199,7 +192,6 @@ namespace Android.Views
             if (Parent != null) Parent.RequestLayout();
             else root?.ScheduleTraversal();
         }
-        public void Invalidate() { }
 
         // ---- drawing ----
         public virtual void Draw(Canvas canvas)
@@ -219,13 +211,11 @@ namespace Android.Views
             scrollX = x; scrollY = y;
             OnScrollChanged(x, y, ox, oy);
         }
-        public virtual void ScrollBy(int x, int y) => ScrollTo(scrollX + x, scrollY + y);
         protected virtual void OnScrollChanged(int l, int t, int oldl, int oldt) => ScrollChange?.Invoke(this, new ScrollChangeEventArgs(this, l, t, oldl, oldt));
         public event EventHandler<ScrollChangeEventArgs> ScrollChange;
         public class ScrollChangeEventArgs : EventArgs
         {
-            public ScrollChangeEventArgs(View v, int scrollX, int scrollY, int oldScrollX, int oldScrollY) { V = v; ScrollX = scrollX; ScrollY = scrollY; OldScrollX = oldScrollX; OldScrollY = oldScrollY; }
-            public View V { get; }
+            public ScrollChangeEventArgs(View v, int scrollX, int scrollY, int oldScrollX, int oldScrollY) { ScrollX = scrollX; ScrollY = scrollY; OldScrollX = oldScrollX; OldScrollY = oldScrollY; }
             public int ScrollX { get; }
             public int ScrollY { get; }
             public int OldScrollX { get; }
@@ -257,11 +247,6 @@ namespace Android.Views
         protected virtual void OnDetachedFromWindow() { }
 
         public bool Post(Action action) { action(); return true; }
-        public bool Post(Java.Lang.IRunnable action) { action.Run(); return true; }
-        Android.OS.Handler handler;
-        public Android.OS.Handler Handler => handler ??= new Android.OS.Handler();
-        public bool PostDelayed(Action action, long delayMillis) => Handler.PostDelayed(action, delayMillis);
-        public bool RemoveCallbacks(Action action) { Handler.RemoveCallbacks(action); return true; }
 
         // ---- focus ----
         public bool IsFocused => focused;
@@ -294,21 +279,12 @@ namespace Android.Views
         // ---- clicks ----
         public interface IOnTouchListener : IJavaObject { bool OnTouch(View v, MotionEvent e); }
         public event EventHandler Click { add { click += value; clickable = true; } remove { click -= value; } }
-        public event EventHandler<LongClickEventArgs> LongClick { add { longClick += value; longClickable = true; } remove { longClick -= value; } }
         public virtual bool PerformClick()
         {
             if (click == null) return false;
             click(this, EventArgs.Empty);
             return true;
         }
-        public virtual bool PerformLongClick()
-        {
-            if (longClick == null) return false;
-            var e = new LongClickEventArgs(true);
-            longClick(this, e);
-            return e.Handled;
-        }
-        public class LongClickEventArgs : EventArgs { public LongClickEventArgs(bool handled) { Handled = handled; } public bool Handled { get; set; } }
 
         // ---- touch ----
         public event EventHandler<TouchEventArgs> Touch { add { touch += value; touchListener = null; } remove { touch -= value; } }
@@ -341,28 +317,24 @@ namespace Android.Views
             }
             return OnTouchEvent(e);
         }
-        long downTime;
         public virtual bool OnTouchEvent(MotionEvent e)
         {
-            bool clickableNow = clickable || longClickable;
-            if (!Enabled) { if (e.Action == MotionEventActions.Up) Pressed = false; return clickableNow; }
-            if (!clickableNow) return false;
+            if (!Enabled) { if (e.Action == MotionEventActions.Up) Pressed = false; return clickable; }
+            if (!clickable) return false;
             switch (e.Action)
             {
                 case MotionEventActions.Down:
-                    Pressed = true; longPressed = false; downTime = e.EventTime;
+                    Pressed = true;
                     break;
                 case MotionEventActions.Move:
-                    CheckLongPress(e);
                     int slop = ViewConfiguration.Get(Context).ScaledTouchSlop;
                     if (e.GetX() < -slop || e.GetY() < -slop || e.GetX() >= Width + slop || e.GetY() >= Height + slop) Pressed = false;
                     break;
                 case MotionEventActions.Up:
                     if (pressed)
                     {
-                        CheckLongPress(e);
                         bool focusTaken = focusable && focusableInTouchMode && !focused && RequestFocus();
-                        if (!longPressed && !focusTaken) PerformClick();
+                        if (!focusTaken) PerformClick();
                         Pressed = false;
                     }
                     break;
@@ -372,20 +344,13 @@ namespace Android.Views
             }
             return true;
         }
-        void CheckLongPress(MotionEvent e)
-        {
-            if (pressed && !longPressed && longClickable && e.EventTime - downTime >= ViewConfiguration.LongPressTimeout)
-                longPressed = PerformLongClick();
-        }
 
         // ---- keys ----
         public event EventHandler<KeyEventArgs> KeyPress;
         public class KeyEventArgs : EventArgs
         {
-            public KeyEventArgs(bool handled, Keycode keyCode, KeyEvent e) { Handled = handled; KeyCode = keyCode; Event = e; }
+            public KeyEventArgs(bool handled, Keycode keyCode, KeyEvent e) { Handled = handled; }
             public bool Handled { get; set; }
-            public Keycode KeyCode { get; }
-            public KeyEvent Event { get; }
         }
         public virtual bool DispatchKeyEventPreIme(KeyEvent e) => FindFocus() is View f && f != this ? f.DispatchKeyEventPreIme(e) : OnKeyPreIme(e.KeyCode, e);
         public virtual bool OnKeyPreIme(Keycode keyCode, KeyEvent e) => false;
@@ -417,7 +382,6 @@ namespace Android.Views
                 animation.GetTransformation(now + Math.Max(1, animation.ComputeDurationHint()), t);
             if (Animation == animation) Animation = null;
         }
-        public void ClearAnimation() { Animation?.Cancel(); Animation = null; }
     }
 
     public class ViewConfiguration : Java.Lang.Object
@@ -434,7 +398,6 @@ namespace Android.Views
     {
         readonly View view;
         Animator.IAnimatorListener listener;
-        Action endAction;
         bool pending;
         internal ViewPropertyAnimator(View view) { this.view = view; }
         public long Duration { get; private set; } = 300;
@@ -443,14 +406,13 @@ namespace Android.Views
         {
             change();
             pending = true;
-            if (listener != null || endAction != null) Run();
+            if (listener != null) Run();
             return this;
         }
         public ViewPropertyAnimator Alpha(float value) => Apply(() => view.Alpha = value);
         public ViewPropertyAnimator X(float value) => Apply(() => view.SetX(value));
         public ViewPropertyAnimator Y(float value) => Apply(() => view.SetY(value));
         public ViewPropertyAnimator SetListener(Animator.IAnimatorListener listener) { this.listener = listener; if (pending) Run(); return this; }
-        public ViewPropertyAnimator WithEndAction(Action action) { endAction = action; if (pending) Run(); return this; }
         public void Start() { if (pending) Run(); }
         void Run()
         {
@@ -458,8 +420,6 @@ namespace Android.Views
             var a = new ValueAnimator { Duration = Duration };
             listener?.OnAnimationStart(a);
             listener?.OnAnimationEnd(a);
-            var end = endAction; endAction = null;
-            end?.Invoke();
         }
     }
 

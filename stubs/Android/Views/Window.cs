@@ -6,7 +6,6 @@ using System.Xml.Linq;
 using Android.Content;
 using Android.Content.Res;
 using Android.Graphics;
-using Android.Runtime;
 using Android.Util;
 using Android.Widget;
 
@@ -91,9 +90,7 @@ namespace Android.Views
         public Context Context { get; }
         public View DecorView { get; }
         public WindowManagerLayoutParams Attributes { get; } = new WindowManagerLayoutParams(-1, -1);
-        public IWindowManager WindowManager => (IWindowManager)Context.GetSystemService(Android.Content.Context.WindowService);
         public LayoutInflater LayoutInflater => LayoutInflater.From(Context);
-        public View CurrentFocus => DecorView.FindFocus();
         public virtual void SetContentView(View view) => SetContentView(view, new ViewGroup.LayoutParams(-1, -1));
         public virtual void SetContentView(View view, ViewGroup.LayoutParams @params) { content.RemoveAllViews(); content.AddView(view, @params); }
         public virtual void SetContentView(int layoutResID) { content.RemoveAllViews(); LayoutInflater.Inflate(layoutResID, content, true); }
@@ -101,17 +98,13 @@ namespace Android.Views
         public virtual View FindViewById(int id) => DecorView.FindViewById(id);
     }
 
-    public enum WindowManagerTypes { Application = 2, FirstSubWindow = 1000, ApplicationPanel = 1000 }
-    [Flags] public enum WindowManagerFlags { NotFocusable = 8, NotTouchModal = 32, AltFocusableIm = 131072 }
+    public enum WindowManagerTypes { FirstSubWindow = 1000, ApplicationPanel = 1000 }
+    [Flags] public enum WindowManagerFlags { NotFocusable = 8, AltFocusableIm = 131072 }
 
     public class WindowManagerLayoutParams : ViewGroup.LayoutParams
     {
-        public WindowManagerLayoutParams() : base(-1, -1) { }
         public WindowManagerLayoutParams(int w, int h) : base(w, h) { }
-        public WindowManagerLayoutParams(int w, int h, WindowManagerTypes type, WindowManagerFlags flags, Format format) : base(w, h) { Type = type; Flags = flags; Format = format; }
-        public WindowManagerTypes Type;
-        public WindowManagerFlags Flags;
-        public Format Format;
+        public WindowManagerLayoutParams(int w, int h, WindowManagerTypes type, WindowManagerFlags flags, Format format) : base(w, h) { }
         public GravityFlags Gravity;
         public int X, Y;
     }

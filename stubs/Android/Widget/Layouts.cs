@@ -64,7 +64,6 @@ namespace Android.Widget
         {
             public GravityFlags Gravity = GravityFlags.NoGravity;
             public LayoutParams(int width, int height) : base(width, height) { }
-            public LayoutParams(int width, int height, GravityFlags gravity) : base(width, height) { Gravity = gravity; }
             public LayoutParams(ViewGroup.LayoutParams source) : base(source) { if (source is LayoutParams f) Gravity = f.Gravity; }
             public LayoutParams(Context c, IAttributeSet attrs) : base(c, attrs)
             {
@@ -90,7 +89,6 @@ namespace Android.Widget
         Orientation orientation;
         public Orientation Orientation { get => orientation; set { orientation = value; RequestLayout(); } }
         public GravityFlags Gravity { get; set; } = GravityFlags.Start | GravityFlags.Top;
-        public void SetGravity(GravityFlags gravity) { Gravity = gravity; RequestLayout(); }
         public float WeightSum { get; set; } = -1;
 
         protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams() =>
@@ -208,11 +206,6 @@ namespace Android.Widget
     {
         bool protect;
         public RadioGroup(Context context) : base(context) { Orientation = Orientation.Vertical; }
-        public RadioGroup(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-            if (!Attr.Map(attrs).Any(a => a.Item1 == "android:orientation")) Orientation = Orientation.Vertical;
-        }
-        protected RadioGroup(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public int CheckedRadioButtonId { get; private set; } = NoId;
 
@@ -248,7 +241,6 @@ namespace Android.Widget
         public new class LayoutParams : LinearLayout.LayoutParams
         {
             public LayoutParams(int width, int height) : base(width, height) { }
-            public LayoutParams(ViewGroup.LayoutParams source) : base(source) { }
         }
     }
 

@@ -43,10 +43,9 @@ namespace Android.Widget
 
         public string Text { get => text; set => SetText(value ?? "", true); }
         public string Hint { get => hint; set { hint = value; RequestLayout(); } }
-        public float TextSize { get => textSize; set => SetTextSize(ComplexUnitType.Sp, value); }
         public void SetTextSize(ComplexUnitType unit, float size) { textSize = TypedValue.ApplyDimension(unit, size, Resources.DisplayMetrics); RequestLayout(); }
         public Color CurrentTextColor { get; private set; } = new Color(unchecked((int)0xDE000000));
-        public void SetTextColor(Color color) { CurrentTextColor = color; Invalidate(); }
+        public void SetTextColor(Color color) => CurrentTextColor = color;
         public GravityFlags Gravity { get; set; } = GravityFlags.Top | GravityFlags.Start;
         public int CompoundDrawablePadding { get; set; }
         public void SetTextAppearance(int resId)
@@ -78,16 +77,6 @@ namespace Android.Widget
                     if (r != null) value = r.ToString();
                 }
             Replace(0, text.Length, value);
-        }
-        // Types text at the end (like an IME commit): the filters see the current text as destination.
-        public void Append(string value)
-        {
-            foreach (var f in filters)
-            {
-                var r = f.FilterFormatted(new Java.Lang.String(value), 0, value.Length, new SpannedString(text), text.Length, text.Length);
-                if (r != null) value = r.ToString();
-            }
-            Replace(text.Length, text.Length, value);
         }
         void Replace(int start, int end, string value)
         {
@@ -145,7 +134,7 @@ namespace Android.Widget
         protected EditText(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { Init(); }
         void Init()
         {
-            focusable = focusableInTouchMode = clickable = longClickable = true;
+            focusable = focusableInTouchMode = clickable = true;
             int dp = (int)Context.Resources.DisplayMetrics.Density;
             if (PaddingLeft + PaddingTop + PaddingRight + PaddingBottom == 0) SetPadding(4 * dp, 12 * dp, 4 * dp, 12 * dp);
             if (MinimumHeight == 0) SetMinimumHeight(48 * dp);
@@ -162,7 +151,6 @@ namespace Android.Widget
     {
         bool isChecked, broadcasting;
         protected CompoundButton(Context context) : base(context) { Init(); }
-        protected CompoundButton(Context context, IAttributeSet attrs) : base(context, attrs) { Init(); isChecked = Attr.Map(attrs).Any(a => a.Item1 == "android:checked" && a.Item2 == "true"); }
         void Init()
         {
             int button = (int)(32 * Context.Resources.DisplayMetrics.Density);
@@ -188,13 +176,12 @@ namespace Android.Widget
         public virtual void Toggle() => Checked = !Checked;
         public override bool PerformClick() { Toggle(); return base.PerformClick(); }
         public event EventHandler<CheckedChangeEventArgs> CheckedChange;
-        public class CheckedChangeEventArgs : EventArgs { public CheckedChangeEventArgs(bool isChecked) { IsChecked = isChecked; } public bool IsChecked { get; } }
+        public class CheckedChangeEventArgs : EventArgs { public CheckedChangeEventArgs(bool isChecked) { } }
     }
 
     public class RadioButton : CompoundButton
     {
         public RadioButton(Context context) : base(context) { }
-        public RadioButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public override void Toggle() { if (!Checked) base.Toggle(); }
     }
 }

@@ -30,8 +30,7 @@ namespace Android.Widget
         public virtual void SetImageDrawable(Drawable drawable) { if (this.drawable != drawable) { this.drawable = drawable; RequestLayout(); } }
         public virtual void SetImageResource(int resId) => SetImageDrawable(resId == 0 ? null : Resources.GetDrawable(resId, Context.Theme));
         public virtual void SetImageBitmap(Bitmap bm) => SetImageDrawable(bm == null ? null : new BitmapDrawable(Resources, bm));
-        public void SetScaleType(ScaleType scaleType) { this.scaleType = scaleType ?? throw new Java.Lang.NullPointerException(); Invalidate(); }
-        public ScaleType GetScaleType() => scaleType;
+        public void SetScaleType(ScaleType scaleType) { this.scaleType = scaleType ?? throw new Java.Lang.NullPointerException(); }
 
         protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec) =>
             MeasureContent(Math.Max(0, drawable?.IntrinsicWidth ?? 0), Math.Max(0, drawable?.IntrinsicHeight ?? 0), widthMeasureSpec, heightMeasureSpec);
@@ -75,7 +74,6 @@ namespace Android.Widget
     public interface IAdapter : IJavaObject
     {
         int Count { get; }
-        Java.Lang.Object GetItem(int position);
         long GetItemId(int position);
         View GetView(int position, View convertView, ViewGroup parent);
     }
@@ -85,7 +83,6 @@ namespace Android.Widget
     {
         internal event Action Changed;
         protected BaseAdapter() { }
-        protected BaseAdapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public abstract int Count { get; }
         public abstract Java.Lang.Object GetItem(int position);
         public abstract long GetItemId(int position);
@@ -96,7 +93,6 @@ namespace Android.Widget
     public abstract class BaseAdapter<T> : BaseAdapter
     {
         protected BaseAdapter() { }
-        protected BaseAdapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public abstract T this[int position] { get; }
         public override Java.Lang.Object GetItem(int position) => this[position] as Java.Lang.Object ?? (this[position] is object o ? new Java.Lang.String(o.ToString()) : null);
     }
@@ -128,7 +124,6 @@ namespace Android.Widget
     public abstract class AdapterView : ViewGroup
     {
         protected AdapterView(Context context) : base(context) { }
-        protected AdapterView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public event EventHandler<ItemClickEventArgs> ItemClick;
         public virtual bool PerformItemClick(View view, int position, long id)
         {
@@ -138,11 +133,8 @@ namespace Android.Widget
         }
         public class ItemClickEventArgs : EventArgs
         {
-            public ItemClickEventArgs(AdapterView parent, View view, int position, long id) { Parent = parent; View = view; Position = position; Id = id; }
-            public AdapterView Parent { get; }
+            public ItemClickEventArgs(AdapterView parent, View view, int position, long id) { View = view; }
             public View View { get; }
-            public int Position { get; }
-            public long Id { get; }
         }
     }
 
@@ -152,7 +144,6 @@ namespace Android.Widget
         IListAdapter adapter;
         View downChild;
         public ListView(Context context) : base(context) { }
-        public ListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public IListAdapter Adapter
         {
@@ -219,7 +210,6 @@ namespace Android.Widget
     public class DatePicker : FrameLayout
     {
         public DatePicker(Context context) : base(context) { }
-        public DatePicker(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public int Year { get; private set; } = DateTime.Today.Year;
         public int Month { get; private set; } = DateTime.Today.Month - 1;
         public int DayOfMonth { get; private set; } = DateTime.Today.Day;
@@ -229,10 +219,7 @@ namespace Android.Widget
     public class TimePicker : FrameLayout
     {
         public TimePicker(Context context) : base(context) { }
-        public TimePicker(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public int Hour { get; set; }
         public int Minute { get; set; }
-        public bool Is24HourView { get; private set; }
-        public void SetIs24HourView(Java.Lang.Boolean is24HourView) => Is24HourView = is24HourView.BooleanValue();
     }
 }

@@ -6,18 +6,12 @@ namespace Android.Content.PM
     public enum Permission { Denied = -1, Granted = 0 }
 
     [Flags]
-    public enum PackageInfoFlags { Activities = 1, Permissions = 4096, MetaData = 128 }
+    public enum PackageInfoFlags { Permissions = 4096 }
 
-    public class ApplicationInfo : Java.Lang.Object
-    {
-        public string PackageName { get; set; }
-    }
+    public class ApplicationInfo : Java.Lang.Object { }
 
     public class PackageInfo : Java.Lang.Object
     {
-        public string PackageName { get; set; }
-        public string VersionName { get; set; }
-        public ApplicationInfo ApplicationInfo { get; set; }
         public string[] RequestedPermissions { get; set; }
     }
 
@@ -30,12 +24,8 @@ namespace Android.Content.PM
         public virtual PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
         {
             if (packageName != AppManifest.Package) throw new NameNotFoundException(packageName);
-            var doc = AppManifest.Document;
             return new PackageInfo
             {
-                PackageName = packageName,
-                VersionName = (string)doc?.Root.Attribute(System.Xml.Linq.XName.Get("versionName", "http://schemas.android.com/apk/res/android")),
-                ApplicationInfo = AppManifest.Info,
                 RequestedPermissions = flags.HasFlag(PackageInfoFlags.Permissions) && AppManifest.Permissions.Length > 0 ? AppManifest.Permissions : null,
             };
         }

@@ -17,7 +17,6 @@ namespace Android.Content.Res
     {
         public static Resources System { get; } = new Resources();
         public DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics();
-        public Configuration Configuration { get; } = new Configuration();
         public AssetManager Assets { get; } = new AssetManager();
         public Theme NewTheme() => new Theme(this);
 
@@ -50,14 +49,11 @@ namespace Android.Content.Res
 
         public string GetString(int id) => ResourceTable.Value("string", ResourceTable.Find(id).Name, ResourceTable.Find(id).Assembly) ?? throw new NotFoundException("String resource ID #0x" + id.ToString("x"));
 
-        public int GetIdentifier(string name, string defType, string defPackage) => ResourceTable.GetIdentifier(defType, defPackage == "android" ? "android:" + name : name, false);
-
         public class NotFoundException : Java.Lang.RuntimeException { public NotFoundException(string message) : base(message) { } }
 
         public class Theme : Java.Lang.Object
         {
-            internal Theme(Resources resources) { Resources = resources; }
-            public Resources Resources { get; }
+            internal Theme(Resources resources) { }
             static readonly Dictionary<int, float> dimensionsDp = new()
             {
                 [Android.Resource.Attribute.ListPreferredItemPaddingLeft] = 16, [Android.Resource.Attribute.ListPreferredItemPaddingRight] = 16,
@@ -66,7 +62,6 @@ namespace Android.Content.Res
             public bool ResolveAttribute(int resid, TypedValue outValue, bool resolveRefs)
             {
                 if (!dimensionsDp.TryGetValue(resid, out var dp)) return false;
-                outValue.Type = DataType.Dimension;
                 outValue.Data = ((int)dp << 8) | (int)ComplexUnitType.Dip;
                 return true;
             }
@@ -203,8 +198,6 @@ namespace Android.Content.Res
             Load();
             return byId.TryGetValue(id, out var r) ? r : (null, null, null);
         }
-
-        public static int GetIdentifier(string type, string name) => GetIdentifier(type, name, true);
 
         internal static int GetIdentifier(string type, string name, bool create)
         {

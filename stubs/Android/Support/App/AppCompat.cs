@@ -1,5 +1,4 @@
 // Stand-in for the Android platform: AppCompatActivity, AppCompatDelegate (holds the content view, menu inflater, title, action bar), ActionBar.
-using System;
 using Android.Content.Res;
 using Android.OS;
 using Android.Views;
@@ -24,14 +23,11 @@ namespace Android.Support.V7.App
             get => title;
             set { title = value; if (Toolbar != null) Toolbar.Title = value; }
         }
-        public bool IsShowing { get; private set; } = true;
-        public void Show() => IsShowing = true;
-        public void Hide() => IsShowing = false;
     }
 
     public abstract class AppCompatDelegate : Java.Lang.Object
     {
-        public static AppCompatDelegate Create(Android.App.Activity activity, IAppCompatCallback callback) => new Impl(activity, callback);
+        public static AppCompatDelegate Create(Android.App.Activity activity, IAppCompatCallback callback) => new Impl(activity);
         public abstract ActionBar SupportActionBar { get; }
         public abstract MenuInflater MenuInflater { get; }
         public abstract void SetSupportActionBar(Android.Support.V7.Widget.Toolbar toolbar);
@@ -54,15 +50,11 @@ namespace Android.Support.V7.App
         sealed class Impl : AppCompatDelegate
         {
             readonly Android.App.Activity activity;
-            readonly IAppCompatCallback callback;
             ActionBar actionBar;
             MenuInflater menuInflater;
             ICharSequence title;
-            internal Impl(Android.App.Activity activity, IAppCompatCallback callback) { this.activity = activity; this.callback = callback; }
+            internal Impl(Android.App.Activity activity) { this.activity = activity; }
 
-            public bool ViewFactoryInstalled { get; private set; }
-            public bool Created { get; private set; }
-            public bool Destroyed { get; private set; }
             public override ActionBar SupportActionBar => actionBar ??= new ActionBar(null) { Title = (title ?? activity.TitleFormatted)?.ToString() };
             public override MenuInflater MenuInflater => menuInflater ??= new MenuInflater(activity);
             public override void SetSupportActionBar(Android.Support.V7.Widget.Toolbar toolbar)
@@ -71,14 +63,14 @@ namespace Android.Support.V7.App
                 menuInflater = null;
                 InvalidateOptionsMenu();
             }
-            public override void InstallViewFactory() => ViewFactoryInstalled = true;
-            public override void OnCreate(Bundle savedInstanceState) => Created = true;
+            public override void InstallViewFactory() { }
+            public override void OnCreate(Bundle savedInstanceState) { }
             public override void OnPostCreate(Bundle savedInstanceState) { }
             public override void OnConfigurationChanged(Configuration newConfig) { }
             public override void OnStart() { }
             public override void OnStop() { }
             public override void OnPostResume() { }
-            public override void OnDestroy() => Destroyed = true;
+            public override void OnDestroy() { }
             public override void SetContentView(int resId) { activity.Window.SetContentView(resId); activity.OnContentChanged(); }
             public override void SetContentView(Android.Views.View v) { activity.Window.SetContentView(v); activity.OnContentChanged(); }
             public override void SetContentView(Android.Views.View v, ViewGroup.LayoutParams lp) { activity.Window.SetContentView(v, lp); activity.OnContentChanged(); }
@@ -93,11 +85,8 @@ namespace Android.Support.V7.App
     {
         AppCompatDelegate @delegate;
         public AppCompatActivity() { }
-        protected AppCompatActivity(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public AppCompatDelegate Delegate => @delegate ??= AppCompatDelegate.Create(this, this);
-        public ActionBar SupportActionBar => Delegate.SupportActionBar;
-        public void SetSupportActionBar(Android.Support.V7.Widget.Toolbar toolbar) => Delegate.SetSupportActionBar(toolbar);
         public override MenuInflater MenuInflater => Delegate.MenuInflater;
         public override void SetContentView(int layoutResID) => Delegate.SetContentView(layoutResID);
         public override void SetContentView(Android.Views.View view) => Delegate.SetContentView(view);
@@ -105,7 +94,6 @@ namespace Android.Support.V7.App
         public override void AddContentView(Android.Views.View view, ViewGroup.LayoutParams @params) => Delegate.AddContentView(view, @params);
         public override Android.Views.View FindViewById(int id) => Delegate.FindViewById(id);
         public override void InvalidateOptionsMenu() => Delegate.InvalidateOptionsMenu();
-        public virtual void SupportInvalidateOptionsMenu() => Delegate.InvalidateOptionsMenu();
 
         protected override void OnCreate(Bundle savedInstanceState) { Delegate.InstallViewFactory(); Delegate.OnCreate(savedInstanceState); base.OnCreate(savedInstanceState); }
         protected override void OnPostCreate(Bundle savedInstanceState) { base.OnPostCreate(savedInstanceState); Delegate.OnPostCreate(savedInstanceState); }

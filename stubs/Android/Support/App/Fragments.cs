@@ -1,9 +1,7 @@
 // Stand-in for the Android platform: support FragmentActivity, Fragment, DialogFragment, FragmentManager, ActivityCompat, ContextCompat.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using Android.Content;
-using Android.Content.PM;
 using Android.OS;
 using Android.Views;
 
@@ -15,7 +13,6 @@ namespace Android.Support.V4.App
     {
         FragmentManager fragments;
         public FragmentActivity() { }
-        protected FragmentActivity(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public virtual FragmentManager SupportFragmentManager => fragments ??= new FragmentManager(this);
 
         public virtual void OnAttachFragment(Fragment fragment) { }
@@ -36,21 +33,13 @@ namespace Android.Support.V4.App
         internal const int Initializing = 0, Created = 1, ActivityCreated = 2, Started = 3, Resumed = 4;
         internal int state;
         public Fragment() { }
-        protected Fragment(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public FragmentActivity Activity { get; internal set; }
-        public Context Context => Activity;
         public FragmentManager FragmentManager { get; internal set; }
         public string Tag { get; internal set; }
-        public Bundle Arguments { get; set; }
         public View View { get; private set; }
-        public bool IsAdded => Activity != null && !IsRemoving;
-        public bool IsRemoving { get; internal set; }
 
-        public virtual void OnAttach(Context context) { }
-        public virtual void OnCreate(Bundle savedInstanceState) { }
         public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
-        public virtual void OnViewCreated(View view, Bundle savedInstanceState) { }
         public virtual void OnActivityCreated(Bundle savedInstanceState) { }
         public virtual void OnStart() { }
         public virtual void OnResume() { }
@@ -58,7 +47,6 @@ namespace Android.Support.V4.App
         public virtual void OnStop() { }
         public virtual void OnDestroyView() { }
         public virtual void OnDestroy() { }
-        public virtual void OnDetach() { }
         public virtual LayoutInflater OnGetLayoutInflater(Bundle savedInstanceState) => LayoutInflater.From(Activity);
 
         internal void MoveTo(int target)
@@ -67,10 +55,9 @@ namespace Android.Support.V4.App
             {
                 switch (++state)
                 {
-                    case Created: OnAttach(Activity); Activity.OnAttachFragment(this); OnCreate(null); break;
+                    case Created: Activity.OnAttachFragment(this); break;
                     case ActivityCreated:
                         View = OnCreateView(OnGetLayoutInflater(null), null, null);
-                        if (View != null) OnViewCreated(View, null);
                         OnActivityCreated(null);
                         break;
                     case Started: OnStart(); break;
@@ -84,7 +71,7 @@ namespace Android.Support.V4.App
                     case Resumed: OnPause(); break;
                     case Started: OnStop(); break;
                     case ActivityCreated: OnDestroyView(); View = null; break;
-                    case Created: OnDestroy(); OnDetach(); break;
+                    case Created: OnDestroy(); break;
                 }
             }
         }
@@ -94,10 +81,8 @@ namespace Android.Support.V4.App
     {
         bool dismissed = true;
         public DialogFragment() { }
-        protected DialogFragment(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public Android.App.Dialog Dialog { get; private set; }
         public bool ShowsDialog { get; set; } = true;
-        public bool Cancelable { get; set; } = true;
 
         public virtual Android.App.Dialog OnCreateDialog(Bundle savedInstanceState) => new Android.App.Dialog(Activity);
         public override LayoutInflater OnGetLayoutInflater(Bundle savedInstanceState)
@@ -105,7 +90,6 @@ namespace Android.Support.V4.App
             if (ShowsDialog && Dialog == null)
             {
                 Dialog = OnCreateDialog(savedInstanceState);
-                Dialog.SetCancelable(Cancelable);
                 Dialog.SetOnCancelListener(this);
                 Dialog.SetOnDismissListener(this);
             }
@@ -148,7 +132,6 @@ namespace Android.Support.V4.App
         int state;
         internal FragmentManager(FragmentActivity activity) { this.activity = activity; }
 
-        public IList<Fragment> Fragments => added.ToList();
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
         public Fragment FindFragmentByTag(string tag) => added.LastOrDefault(f => f.Tag == tag);
 
@@ -161,13 +144,12 @@ namespace Android.Support.V4.App
                 if (add)
                 {
                     if (added.Contains(f)) throw new Java.Lang.IllegalStateException("Fragment already added: " + f);
-                    f.Activity = activity; f.FragmentManager = this; f.IsRemoving = false;
+                    f.Activity = activity; f.FragmentManager = this;
                     added.Add(f);
                     f.MoveTo(state);
                 }
                 else if (added.Remove(f))
                 {
-                    f.IsRemoving = true;
                     f.MoveTo(Fragment.Initializing);
                     f.Activity = null; f.FragmentManager = null;
                 }
@@ -211,6 +193,5 @@ namespace Android.Support.V4.Content
     {
         public static Android.Graphics.Drawables.Drawable GetDrawable(Context context, int id) => context.Resources.GetDrawable(id, context.Theme);
         public static int GetColor(Context context, int id) => context.Resources.GetColor(id, context.Theme).ToArgb();
-        public static Permission CheckSelfPermission(Context context, string permission) => context.CheckSelfPermission(permission);
     }
 }

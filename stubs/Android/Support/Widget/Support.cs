@@ -1,7 +1,6 @@
 // Stand-in for the Android platform: support-library widgets (RecyclerView, LinearLayoutManager, Toolbar, ConstraintLayout, FloatingActionButton, TextInputLayout).
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Android.Content;
 using Android.Runtime;
 using Android.Util;
@@ -34,7 +33,7 @@ namespace Android.Support.V7.Widget
         public virtual void SetAdapter(Adapter adapter)
         {
             this.adapter?.observers.Remove(this);
-            foreach (var h in holders) { RemoveView(h.ItemView); h.position = -1; }
+            foreach (var h in holders) RemoveView(h.ItemView);
             holders.Clear();
             offset = 0;
             this.adapter = adapter;
@@ -43,7 +42,6 @@ namespace Android.Support.V7.Widget
         }
         public Adapter GetAdapter() => adapter;
         public virtual void SetLayoutManager(LayoutManager layout) { this.layout = layout; RequestLayout(); }
-        public LayoutManager GetLayoutManager() => layout;
         bool Horizontal => layout is LinearLayoutManager l && l.Orientation == LinearLayoutManager.Horizontal;
 
         internal void Sync()
@@ -59,7 +57,6 @@ namespace Android.Support.V7.Widget
                     var h = holders[holders.Count - 1];
                     holders.RemoveAt(holders.Count - 1);
                     RemoveView(h.ItemView);
-                    h.position = -1;
                     changed = true;
                 }
                 if (dataChanged) for (int i = 0; i < holders.Count; i++) Bind(holders[i], i);
@@ -76,7 +73,7 @@ namespace Android.Support.V7.Widget
             finally { syncing = false; }
             if (changed) RequestLayout();
         }
-        void Bind(ViewHolder h, int position) { h.position = position; adapter.OnBindViewHolder(h, position); }
+        void Bind(ViewHolder h, int position) => adapter.OnBindViewHolder(h, position);
 
         protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams() => new LayoutParams(-2, -2);
         protected override ViewGroup.LayoutParams GenerateLayoutParams(ViewGroup.LayoutParams p) => new LayoutParams(p);
@@ -127,9 +124,7 @@ namespace Android.Support.V7.Widget
         int Extent => ChildCount == 0 ? 0 : Math.Min(Viewport, content);
         public int ComputeHorizontalScrollOffset() => Horizontal && ChildCount > 0 ? offset : 0;
         public int ComputeHorizontalScrollExtent() => Horizontal ? Extent : 0;
-        public int ComputeHorizontalScrollRange() => Horizontal && ChildCount > 0 ? content : 0;
 
-        public override void ScrollBy(int x, int y) => ScrollInternal(x, y);
         public override void ScrollTo(int x, int y) { }
         public void SmoothScrollBy(int dx, int dy)
         {
@@ -207,7 +202,6 @@ namespace Android.Support.V7.Widget
         {
             internal readonly List<RecyclerView> observers = new List<RecyclerView>();
             protected Adapter() { }
-            protected Adapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
             public abstract int ItemCount { get; }
             public abstract void OnBindViewHolder(ViewHolder holder, int position);
             public abstract ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType);
@@ -217,17 +211,14 @@ namespace Android.Support.V7.Widget
 
         public abstract class ViewHolder : Java.Lang.Object
         {
-            internal int position = -1;
             protected ViewHolder(View itemView) { ItemView = itemView ?? throw new Java.Lang.IllegalArgumentException("itemView may not be null"); }
             protected ViewHolder(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
             public View ItemView { get; set; }
-            public int AdapterPosition => position;
         }
 
         public abstract class OnScrollListener : Java.Lang.Object
         {
             protected OnScrollListener() { }
-            protected OnScrollListener(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
             public virtual void OnScrolled(RecyclerView recyclerView, int dx, int dy) { }
             public virtual void OnScrollStateChanged(RecyclerView recyclerView, int newState) { }
         }
@@ -255,7 +246,6 @@ namespace Android.Support.V7.Widget
     public class Toolbar : ViewGroup
     {
         public Toolbar(Context context) : base(context) { }
-        public Toolbar(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public string Title { get; set; }
     }
 }
@@ -272,7 +262,6 @@ namespace Android.Support.Design.Widget
 
     public class TextInputLayout : LinearLayout
     {
-        public TextInputLayout(Context context) : base(context) { Orientation = Orientation.Vertical; }
         public TextInputLayout(Context context, IAttributeSet attrs) : base(context, attrs) { Orientation = Orientation.Vertical; }
     }
 }
@@ -311,7 +300,7 @@ namespace Android.Support.Constraints
 
         public new class LayoutParams : MarginLayoutParams
         {
-            public const int Parent = 0, Unset = -1;
+            public const int Unset = -1;
             public int LeftToLeft = Unset, LeftToRight = Unset, RightToLeft = Unset, RightToRight = Unset, TopToTop = Unset, TopToBottom = Unset, BottomToTop = Unset, BottomToBottom = Unset;
             public float HorizontalBias = 0.5f, VerticalBias = 0.5f;
             public LayoutParams(int width, int height) : base(width, height) { }
