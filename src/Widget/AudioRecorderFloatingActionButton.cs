@@ -25,6 +25,7 @@ namespace Universal.Android.Widget
         protected AudioRecord mAudioRecord;
         protected MemoryStream mRawAudioStream;
         protected MemoryStream mAudioOutputStream;
+        protected Task mRecordingTask;
 
         public EventHandler<PermissionRequestEventArgs> PermissionRequestHandler { get; set; }
         public event EventHandler RecordingStarted;
@@ -74,8 +75,9 @@ namespace Universal.Android.Widget
                 else
                 {
                     StopRecording();
-                    // The payload is whatever the recording task has written into
-                    // mAudioOutputStream as a WAV file.
+                    // Waits for the recording task to dispose its writer, which finishes the WAV
+                    // in mAudioOutputStream; the payload is that whole file.
+                    Task.WaitAny(mRecordingTask);
                     AudioRecorded?.Invoke(this, new AudioRecordedEventArgs(mAudioOutputStream.ToArray()));
                 }
             };
@@ -99,7 +101,7 @@ namespace Universal.Android.Widget
                 mAudioRecord.StartRecording();
                 RecordingStarted?.Invoke(this, new EventArgs());
 
-                Task.Run(() => 
+                mRecordingTask = Task.Run(() => 
                 {
                     // At 16 kHz the PCM is written as is. Any other rate goes through a resampler,
                     // so the output format never depends on the device.

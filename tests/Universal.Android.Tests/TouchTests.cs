@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Encoding = System.Text.Encoding;
 using System.Threading;
 using Android.App;
 using Android.Content;
@@ -105,13 +104,11 @@ namespace Universal.Android.Tests
 
                 Assert.False(button.Toggled);
                 Assert.Equal(Resource.Drawable.baseline_mic, Shown(button));
-                Assert.Equal("RIFF", Encoding.ASCII.GetString(wav, 0, 4));
-                Assert.Equal(1, BitConverter.ToInt16(wav, 22));
-                Assert.Equal(16000, BitConverter.ToInt32(wav, 24));
-                Assert.Equal(16, BitConverter.ToInt16(wav, 34));
-                int data = Encoding.ASCII.GetString(wav).IndexOf("data") + 8;
-                Assert.True(wav.Length - data >= 3200);
-                Assert.Equal(pcm.Take(wav.Length - data), wav.Skip(data));
+                using var reader = new NAudio.Wave.WaveFileReader(new MemoryStream(wav));
+                Assert.Equal((16000, 16, 1), (reader.WaveFormat.SampleRate, reader.WaveFormat.BitsPerSample, reader.WaveFormat.Channels));
+                var data = new byte[reader.Length];
+                Assert.True(reader.Read(data, 0, data.Length) >= 3200);
+                Assert.Equal(pcm.Take(data.Length), data);
             }
             finally { AudioRecord.Source = null; }
         }
