@@ -402,17 +402,19 @@ namespace Universal.Android.Extensions
         {
             // Fields
             var fields = Context.GetType().GetFields(bindingFlags);
+            var registered = new HashSet<IBroadcastReceiverRegistrar>(ReferenceEqualityComparer.Instance);
 
             // Reflection over the runtime type registers every non-null field, then every non-null
             // property, assignable to IBroadcastReceiverRegistrar. Default flags include
-            // non-public instance members.
+            // non-public instance members. Each object is registered once: an auto-property and its
+            // backing field hold the same one.
             foreach (var field in fields)
             {
                 if (typeof(IBroadcastReceiverRegistrar).IsAssignableFrom(field.FieldType))
                 {
                     var registerable = (IBroadcastReceiverRegistrar)field.GetValue(Context);
 
-                    if (registerable != null)
+                    if (registerable != null && registered.Add(registerable))
                     {
                         registerable.RegisterReceiver();
                     }
@@ -430,7 +432,7 @@ namespace Universal.Android.Extensions
                     // loop, and members after it stay unregistered.
                     var registerable = (IBroadcastReceiverRegistrar)property.GetValue(Context);
 
-                    if (registerable != null)
+                    if (registerable != null && registered.Add(registerable))
                     {
                         registerable.RegisterReceiver();
                     }
@@ -447,6 +449,7 @@ namespace Universal.Android.Extensions
         {
             // Properties
             var properties = Context.GetType().GetProperties(bindingFlags);
+            var unregistered = new HashSet<IBroadcastReceiverRegistrar>(ReferenceEqualityComparer.Instance);
 
             // Unregisters in mirror order: properties reversed first, then fields reversed,
             // undoing the registration order.
@@ -456,7 +459,7 @@ namespace Universal.Android.Extensions
                 {
                     var registerable = (IBroadcastReceiverRegistrar)property.GetValue(Context);
 
-                    if (registerable != null)
+                    if (registerable != null && unregistered.Add(registerable))
                     {
                         registerable.UnregisterReceiver();
                     }
@@ -472,7 +475,7 @@ namespace Universal.Android.Extensions
                 {
                     var registerable = (IBroadcastReceiverRegistrar)field.GetValue(Context);
 
-                    if (registerable != null)
+                    if (registerable != null && unregistered.Add(registerable))
                     {
                         registerable.UnregisterReceiver();
                     }

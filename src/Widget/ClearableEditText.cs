@@ -91,7 +91,7 @@ namespace Universal.Android.Widget
             // register touch listener for clear button event
             this.Touch += (sender, eventArgs) =>
             {
-                if (this.ClearDrawable != null)
+                if (this.ClearIconIsVisible)
                 {
                     // The hit zone runs from the icon's left edge to the view's right edge over
                     // the full height. Example: width 400, right padding 16, icon 24 gives x from
@@ -178,6 +178,7 @@ namespace Universal.Android.Widget
             var currentDrawables = this.GetCompoundDrawables();
 
             var newDrawables = visible ? this.ClearDrawable : null;
+            this.ClearIconIsVisible = visible;
 
             this.SetCompoundDrawables(
                 currentDrawables[0],

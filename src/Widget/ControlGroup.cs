@@ -80,16 +80,15 @@ namespace Universal.Android.Widget
         #region Add Child
 
         /// <summary>
-        /// Every AddView overload adds the child first and then subscribes, so the child is already
-        /// part of the group when its events can arrive.
+        /// Every AddView overload ends in AddView(child, index, params), which adds the child first and
+        /// then subscribes, so each child is subscribed once and is already part of the group when its
+        /// events can arrive.
         /// </summary>
         public override void AddView(
             View child
         )
         {
             base.AddView(child);
-
-            this.AddValueChangedListener(child);
         }
 
         public override void AddView(
@@ -98,8 +97,6 @@ namespace Universal.Android.Widget
         )
         {
             base.AddView(child, index);
-
-            this.AddValueChangedListener(child);
         }
 
         public override void AddView(
@@ -120,8 +117,6 @@ namespace Universal.Android.Widget
         )
         {
             base.AddView(child, width, height);
-
-            this.AddValueChangedListener(child);
         }
 
         public override void AddView(
@@ -130,8 +125,6 @@ namespace Universal.Android.Widget
         )
         {
             base.AddView(child, @params);
-
-            this.AddValueChangedListener(child);
         }
 
         /// <summary>

@@ -120,8 +120,10 @@ namespace Universal.Android.Widget
             public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
             {
                 var parent = (ViewGroup)holder.ItemView;
-                // Holders are recycled, so the old page is removed to leave exactly one child.
+                // Holders are recycled, so the old page is removed to leave exactly one child, and the
+                // new page is taken out of the holder that showed it before.
                 parent.RemoveAllViews();
+                (Views.ElementAt(position).Parent as ViewGroup)?.RemoveView(Views.ElementAt(position));
                 parent.AddView(Views.ElementAt(position));
             }
 

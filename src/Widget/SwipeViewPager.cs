@@ -186,6 +186,7 @@ namespace Universal.Android.Widget
             // same order.
             RecyclerView.GetAdapter().Views.Clear();
             RecyclerView.GetAdapter().Views.AddRange(Views);
+            RecyclerView.GetAdapter().NotifyDataSetChanged();
 
             PageIndicators.Count = Views.Count;
             PageIndicators.UpdateIndicators(RecyclerView.ComputeHorizontalScrollOffset(), RecyclerView.ComputeHorizontalScrollExtent());

@@ -295,7 +295,7 @@ namespace Universal.Android.Tests
         {
             public readonly List<string> Log = new();
             public Registrar Proxy;
-            Registrar plain;
+            Registrar Plain { get; set; }
             readonly object[] held;
             internal IBroadcastReceiverRegistrar Network => (IBroadcastReceiverRegistrar)held[0];
             public readonly ConnectivityActionBroadcastReceiver Receiver = new();
@@ -308,7 +308,7 @@ namespace Universal.Android.Tests
                 receiver.BroadcastReceived += (c, i) => Log.Add("plain " + (c == this));
                 Receiver.ConnectivityEventReceived += (no, info, other, reason, failover) => Log.Add($"{no} {info?.TypeName} {other?.TypeName} {reason} {failover}");
                 Proxy = new Registrar { Context = this, Receiver = proxy };
-                plain = new Registrar { Context = this, Receiver = receiver };
+                Plain = new Registrar { Context = this, Receiver = receiver };
                 held = new object[] { new Registrar { Context = this, Receiver = Receiver } };
             }
         }

@@ -45,6 +45,9 @@ namespace Universal.Android.Tests
 
             edit.Text = "abc";
             Assert.Null(edit.GetCompoundDrawables()[2]);
+            Touch(edit, MotionEventActions.Down, edit.Width);
+            Touch(edit, MotionEventActions.Up, edit.Width);
+            Assert.Equal("abc", edit.Text);
             Touch(edit, MotionEventActions.Down, 0);
             Touch(edit, MotionEventActions.Up, 0);
             Assert.True(edit.IsFocused);

@@ -328,10 +328,10 @@ namespace Universal.Android.Tests
             pager.AddPage(pages[2]);
             pager.AddPages(Resource.Layout.loading_overlay, Resource.Layout.image_selector_image_item);
             Assert.Equal(5, dots.Count);
-            Assert.Equal(pager.Pages, recycler.GetAdapter().Views);
-            pager.RemovePage(pager.Pages.Last());
+            Assert.Equal(pager.Pages, Shown(recycler));
+            pager.RemovePage(pages[1]);
             Assert.Equal(4, dots.Count);
-            Assert.Equal(pager.Pages, recycler.GetAdapter().Views);
+            Assert.Equal(pager.Pages, Shown(recycler));
             Assert.Same(pages[0], pager.CurrentPage);
 
             var order = new List<int>();
@@ -347,6 +347,8 @@ namespace Universal.Android.Tests
             Assert.Equal(1080, recycler.ComputeHorizontalScrollOffset());
             Assert.Equal(new[] { 18, 24, 18, 18 }, DotSizes(dots));
             Assert.Throws<NotSupportedException>(() => recycler.SetAdapter(new PagedRecyclerView.Adapter(activity)));
+            pager.AddPage(pages[1]);
+            Assert.Equal(new View[] { pages[0], pages[2], pager.Pages.ElementAt(2), pager.Pages.ElementAt(3), pages[1] }, Shown(recycler));
 
             var loose = new SwipeViewPager(activity);
             var inner = new View(activity) { Id = 4242 };
@@ -355,6 +357,9 @@ namespace Universal.Android.Tests
             Assert.Same(inner, loose.FindViewById(4242));
             Assert.Same(inner, loose.FindViewById<View>(4242));
         }
+
+        static View[] Shown(ViewGroup recycler) =>
+            Enumerable.Range(0, recycler.ChildCount).Select(i => ((ViewGroup)recycler.GetChildAt(i)).GetChildAt(0)).ToArray();
 
         static int[] DotSizes(PageIndicatorView dots) =>
             Enumerable.Range(0, dots.Count).Select(i => ((ImageView)((ViewGroup)dots.GetChildAt(0)).GetChildAt(i)).Drawable.IntrinsicWidth).ToArray();

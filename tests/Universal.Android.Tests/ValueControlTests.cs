@@ -90,8 +90,7 @@ namespace Universal.Android.Tests
             expandable.Value = true;
             radio.Value = Trilean.True;
             plain.Text = "x";
-            // Distinct: each AddView overload reaches the others through the platform, as on Android.
-            Assert.Equal(new View[] { boolean, check, trilean, expandable, radio }, seen.Distinct());
+            Assert.Equal(new View[] { boolean, check, trilean, expandable, radio }, seen);
             Assert.Equal(6, group.ChildCount);
         }
 
@@ -303,7 +302,7 @@ namespace Universal.Android.Tests
             group.ChildValueChanged += (s, e) => seen.Add(e.ChildView);
             boolean.Value = false;
             check.Value = true;
-            Assert.Equal(new View[] { boolean, check }, seen.Distinct());
+            Assert.Equal(new View[] { boolean, check }, seen);
         }
     }
 }
