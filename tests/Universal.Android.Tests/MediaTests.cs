@@ -119,6 +119,15 @@ namespace Universal.Android.Tests
             Assert.Same(args.Bytes, view.FileBytes);
             Assert.Equal("notes.txt", view.TextView.Text);
             Assert.Empty(SlaveActivity.Instances);
+
+            // A file of a type the provider does not know comes back as application/octet-stream.
+            path = System.IO.Path.ChangeExtension(path, "xyz");
+            File.WriteAllBytes(path, bytes);
+            uri = Uri.Parse("content://com.example.files/notes.xyz");
+            Media(path, uri.ToString());
+            args = Pick(view, Result.Ok, uri);
+            Assert.Equal((uri, "notes.xyz", "application/octet-stream"), (args.Uri, args.Name, args.MediaType.ToString()));
+            Assert.Equal(bytes, view.FileBytes);
         }
 
         [Fact]

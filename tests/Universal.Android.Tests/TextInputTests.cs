@@ -380,12 +380,12 @@ namespace Universal.Android.Tests
 
             view.Date = new DateTime(2024, 3, 1);
             Assert.Equal("01-Mar-2024", title.Text);
-            view.FindViewById(Resource.Id.ButtonPrevious).PerformClick();
+            Host.Tap(view.FindViewById(Resource.Id.ButtonPrevious));
             Assert.Equal("29-Feb-2024", title.Text);
             view.Projection = d => d.ToString("yyyy-MM-dd");
             Assert.Equal("2024-02-29", title.Text);
-            view.FindViewById(Resource.Id.ButtonNext).PerformClick();
-            view.FindViewById(Resource.Id.ButtonNext).PerformClick();
+            Host.Tap(view.FindViewById(Resource.Id.ButtonNext));
+            Host.Tap(view.FindViewById(Resource.Id.ButtonNext));
             Assert.Equal("2024-03-02", title.Text);
             Assert.Equal(new[] { new DateTime(2024, 2, 29), new DateTime(2024, 3, 1), new DateTime(2024, 3, 2) }, events);
         }
@@ -401,11 +401,11 @@ namespace Universal.Android.Tests
 
             view.Week = new Week(new DateTime(2024, 3, 6));
             Assert.Equal("03-Mar-2024 to 09-Mar-2024", title.Text);
-            view.FindViewById(Resource.Id.ButtonNext).PerformClick();
+            Host.Tap(view.FindViewById(Resource.Id.ButtonNext));
             Assert.Equal("10-Mar-2024 to 16-Mar-2024", title.Text);
             view.Projection = w => w.Start.ToString("MM/dd");
-            view.FindViewById(Resource.Id.ButtonPrevious).PerformClick();
-            view.FindViewById(Resource.Id.ButtonPrevious).PerformClick();
+            Host.Tap(view.FindViewById(Resource.Id.ButtonPrevious));
+            Host.Tap(view.FindViewById(Resource.Id.ButtonPrevious));
             Assert.Equal("02/25", title.Text);
             Assert.Equal(new[] { new DateTime(2024, 3, 10), new DateTime(2024, 3, 3), new DateTime(2024, 2, 25) }, events);
         }
@@ -441,10 +441,10 @@ namespace Universal.Android.Tests
             view.Unselect(new DateTime(2024, 3, 6));
             Assert.Single(view.SelectedDates);
 
-            view.FindViewById(Resource.Id.ButtonNext).PerformClick();
+            Host.Tap(view.FindViewById(Resource.Id.ButtonNext));
             Assert.Equal("9 Mar to 15 Mar", title.Text);
             Assert.Empty(view.SelectedDates);
-            view.FindViewById(Resource.Id.ButtonPrevious).PerformClick();
+            Host.Tap(view.FindViewById(Resource.Id.ButtonPrevious));
             Assert.Equal(new DateTime(2024, 3, 2), view.Week.Start);
 
             view.NavigationEnabled = false;

@@ -187,7 +187,7 @@ namespace Android.Content
                 var row = Rows(url, null, null)?.FirstOrDefault();
                 if (row == null) return null;
                 if (row.TryGetValue("mime_type", out var m) && m != null) return m.ToString();
-                return row.TryGetValue("_data", out var d) && d != null ? MimeOf(d.ToString()) : null;
+                return row.TryGetValue("_data", out var d) && d != null ? MimeOf(d.ToString()) ?? "application/octet-stream" : null;
             }
             return url.Scheme == SchemeFile ? MimeOf(url.Path) : null;
         }
