@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 
 namespace Universal.Common
 {
@@ -7,7 +6,6 @@ namespace Universal.Common
     {
         public string Type { get; }
         public string Subtype { get; }
-        public IDictionary<string, string> Parameters { get; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
         public MediaType(string mediaType)
         {
@@ -19,12 +17,6 @@ namespace Universal.Common
                 throw new FormatException($"'{mediaType}' is not a media type of the form type/subtype.");
             Type = parts[0].Substring(0, slash).Trim().ToLowerInvariant();
             Subtype = parts[0].Substring(slash + 1).Trim().ToLowerInvariant();
-            for (int i = 1; i < parts.Length; i++)
-            {
-                var eq = parts[i].IndexOf('=');
-                if (eq > 0)
-                    Parameters[parts[i].Substring(0, eq).Trim()] = parts[i].Substring(eq + 1).Trim().Trim('"');
-            }
         }
 
         public override string ToString() => $"{Type}/{Subtype}";

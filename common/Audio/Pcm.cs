@@ -6,19 +6,18 @@ namespace Universal.Common.Audio
     public class PcmChunker
     {
         private readonly byte[] mPending;
+        private readonly int mBitDepth;
         private int mPendingCount;
 
-        public int BitDepth { get; }
-        public int BytesPerChunk { get; }
         public double DurationPerChunk { get; }
 
-        public PcmChunker(int sampleRate, int bitDepth, int channels, double chunkDuration = 0.02)
+        public PcmChunker(int sampleRate, int bitDepth, int channels)
         {
-            BitDepth = bitDepth;
-            var frames = Math.Max(1, (int)Math.Round(sampleRate * chunkDuration));
-            BytesPerChunk = frames * channels * (bitDepth / 8);
+            mBitDepth = bitDepth;
+            // Chunks of 20 ms.
+            var frames = Math.Max(1, (int)Math.Round(sampleRate * 0.02));
             DurationPerChunk = (double)frames / sampleRate;
-            mPending = new byte[BytesPerChunk];
+            mPending = new byte[frames * channels * (bitDepth / 8)];
         }
 
         public List<PcmChunk> ProcessBytes(byte[] buffer, int offset, int count)
@@ -26,14 +25,14 @@ namespace Universal.Common.Audio
             var chunks = new List<PcmChunk>();
             while (count > 0)
             {
-                var take = Math.Min(count, BytesPerChunk - mPendingCount);
+                var take = Math.Min(count, mPending.Length - mPendingCount);
                 Array.Copy(buffer, offset, mPending, mPendingCount, take);
                 mPendingCount += take;
                 offset += take;
                 count -= take;
-                if (mPendingCount == BytesPerChunk)
+                if (mPendingCount == mPending.Length)
                 {
-                    chunks.Add(new PcmChunk((byte[])mPending.Clone(), BitDepth));
+                    chunks.Add(new PcmChunk(mPending, mBitDepth));
                     mPendingCount = 0;
                 }
             }
@@ -43,12 +42,10 @@ namespace Universal.Common.Audio
 
     public class PcmChunk
     {
-        public byte[] Bytes { get; }
         public double NormalizedMeanLevel { get; }
 
         public PcmChunk(byte[] bytes, int bitDepth)
         {
-            Bytes = bytes;
             int size = bitDepth / 8, samples = bytes.Length / size;
             double full = Math.Pow(2, bitDepth - 1), sum = 0;
             for (int i = 0; i < samples; i++)

@@ -170,7 +170,10 @@ namespace Universal.Android.Audio
                             // 0.224.
                             avgChunkRms += Math.Pow(chunk.NormalizedMeanLevel, 2);
                         }
-                        if (chunks.Count > 0) mRmsLevels.Add(Math.Sqrt(avgChunkRms / chunks.Count));
+                        if (chunks.Count > 0)
+                        {
+                            mRmsLevels.Add(Math.Sqrt(avgChunkRms / chunks.Count));
+                        }
 
                         var overSilenceThreshold = false;
                         // A read is silent when it is below the static threshold. Once more than

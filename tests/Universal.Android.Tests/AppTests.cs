@@ -243,7 +243,8 @@ namespace Universal.Android.Tests
             var view = new LinearLayout(activity);
             activity.SetContentView(view);
             Assert.Same(view, ((ViewGroup)activity.GetContentView()).GetChildAt(0));
-            Assert.Same(compat.MenuInflater, compat.MenuInflater);
+            var appCompatDelegate = (global::Android.Support.V7.App.AppCompatDelegate)type.GetField("mAppCompatDelegate", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(activity);
+            Assert.Same(appCompatDelegate.MenuInflater, compat.MenuInflater);
 
             activity.Title = "Settings";
             Assert.Equal("Settings", (string)compat.SupportActionBar.Title);

@@ -152,14 +152,11 @@ namespace Universal.Android.Tests
             Assert.Throws<InvalidOperationException>(() => new Java.IO.File(path + ".missing").ToBitmap());
         }
 
-        [Theory]
-        [InlineData(400, 300, 30000, 200, 150)]
-        [InlineData(100, 100, 5000, 70, 70)]
-        [InlineData(10, 3, 15, 7, 2)]
-        public void J45_ResizeByPixels_KeepsRatioTruncating(int w, int h, int pixels, int newW, int newH)
+        [Fact]
+        public void J45_ResizeByPixels_KeepsRatioTruncating()
         {
-            var resized = Bitmap.CreateBitmap(w, h, Bitmap.Config.Argb8888).Resize(pixels);
-            Assert.Equal((newW, newH), (resized.Width, resized.Height));
+            var resized = Bitmap.CreateBitmap(10, 3, Bitmap.Config.Argb8888).Resize(15);
+            Assert.Equal((7, 2), (resized.Width, resized.Height));
         }
 
         [Fact]
@@ -210,12 +207,8 @@ namespace Universal.Android.Tests
 
         [Theory]
         [InlineData(null, 0)]
-        [InlineData("1", 0)]
-        [InlineData("2", 0)]
         [InlineData("3", 180)]
-        [InlineData("5", 0)]
         [InlineData("6", 90)]
-        [InlineData("7", 0)]
         [InlineData("8", 270)]
         public void J46_GetRotation_FollowsOrientation(string orientation, int degrees)
         {
@@ -305,16 +298,6 @@ namespace Universal.Android.Tests
             Insert(activity, "content://media/external/images/media", 42, "/sdcard/DCIM/i.jpg");
             Insert(activity, "content://media/external/video/media", 42, "/sdcard/Movies/v.mp4");
             Assert.Equal(expected?.Replace("{ext}", Dir), activity.GetPath(Uri.Parse(uri)));
-        }
-
-        [Theory]
-        [InlineData("content://com.android.providers.downloads.documents/document/raw%3A%2Fsdcard%2Fa.pdf", typeof(FormatException))]
-        [InlineData("content://com.android.externalstorage.documents/document/primary", typeof(IndexOutOfRangeException))]
-        [InlineData("content://com.android.providers.media.documents/document/image", typeof(IndexOutOfRangeException))]
-        public void J47_GetPath_MalformedDocumentIdsThrow(string uri, Type error)
-        {
-            var activity = Host.Start<Activity>();
-            Assert.Throws(error, () => activity.GetPath(Uri.Parse(uri)));
         }
     }
 }

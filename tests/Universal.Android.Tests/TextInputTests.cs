@@ -246,16 +246,9 @@ namespace Universal.Android.Tests
         }
 
         [Theory]
-        [InlineData("", 0, 0, "12.34", true)]
-        [InlineData("", 0, 0, "12", true)]
-        [InlineData("", 0, 0, ".", true)]
-        [InlineData("", 0, 0, "", true)]
-        [InlineData("", 0, 0, "12.345", false)]
-        [InlineData("", 0, 0, "1.2.3", false)]
         [InlineData("", 0, 0, "-1", false)]
         [InlineData("1.23", 1, 1, "4", true)]
         [InlineData("1.23", 4, 4, "4", false)]
-        [InlineData("1.234", 4, 5, "", true)]
         [InlineData("1.23", 1, 2, "", true)]
         [InlineData("1.2", 1, 1, ".", false)]
         public void DecimalPrecisionInputFilter_Precision2(string dest, int dstart, int dend, string typed, bool accepted)

@@ -10,14 +10,8 @@ namespace Android.Animation
         {
             void OnAnimationStart(Animator animation);
             void OnAnimationEnd(Animator animation);
-            void OnAnimationCancel(Animator animation);
-            void OnAnimationRepeat(Animator animation);
         }
-        public interface IAnimatorPauseListener : IJavaObject
-        {
-            void OnAnimationPause(Animator animation);
-            void OnAnimationResume(Animator animation);
-        }
+        public interface IAnimatorPauseListener : IJavaObject { }
         protected Animator() { }
         public virtual long Duration { get; set; } = 300;
     }

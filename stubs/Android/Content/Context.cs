@@ -25,12 +25,7 @@ namespace Android.Content
         public virtual Resources.Theme Theme => theme ??= Resources.NewTheme();
 
         public virtual Java.Lang.Object GetSystemService(string name) => Application.GetService(name);
-        public virtual Java.Lang.Object GetSystemService(Java.Lang.Class serviceClass)
-        {
-            foreach (var n in new[] { WindowService, InputMethodService, VibratorService, NotificationService })
-                if (serviceClass.Type.IsInstanceOfType(GetSystemService(n))) return GetSystemService(n);
-            return null;
-        }
+        public virtual Java.Lang.Object GetSystemService(Java.Lang.Class serviceClass) => null;
 
         public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => SharedPreferences.Get(name);
 
@@ -94,7 +89,7 @@ namespace Android.Content
                 foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
                 {
                     var n = asm.GetName().Name;
-                    if (n == "Mono.Android" || n == "Universal.Android" || asm.IsDynamic) continue;
+                    if (n == "Mono.Android" || asm.IsDynamic) continue;
                     if (!asm.GetManifestResourceNames().Contains("AndroidManifest.xml")) continue;
                     using var s = asm.GetManifestResourceStream("AndroidManifest.xml");
                     doc = System.Xml.Linq.XDocument.Load(s);

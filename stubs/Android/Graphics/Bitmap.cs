@@ -138,28 +138,16 @@ namespace Android.Graphics
         }
         public int Width => Bitmap.Width;
         public int Height => Bitmap.Height;
-        public int Save() => SK.Save();
-        public void Restore() => SK.Restore();
-        public void Translate(float dx, float dy) => SK.Translate(dx, dy);
         public void DrawColor(Color color) => SK.DrawColor(color.ToSK());
         public void DrawColor(Color color, PorterDuff.Mode mode) => SK.DrawColor(color.ToSK(), (SKBlendMode)mode);
         public void DrawPath(Path path, Paint paint) => SK.DrawPath(path.P, paint.P);
         public void DrawLine(float startX, float startY, float stopX, float stopY, Paint paint) => SK.DrawLine(startX, startY, stopX, stopY, paint.P);
         public void DrawPoint(float x, float y, Paint paint) => SK.DrawPoint(x, y, paint.P);
-        public void DrawOval(RectF oval, Paint paint) => SK.DrawOval(oval.ToSK(), paint.P);
-        public void DrawRect(RectF rect, Paint paint) => SK.DrawRect(rect.ToSK(), paint.P);
         public void DrawRect(Rect r, Paint paint) => SK.DrawRect(r.ToSK(), paint.P);
-        public void DrawText(string text, float x, float y, Paint paint) { using var f = paint.Font(); SK.DrawText(text, x, y, SKTextAlign.Left, f, paint.P); }
         public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint)
         {
             using var image = SKImage.FromBitmap(bitmap.SK);
             SK.DrawImage(image, left, top, paint?.P);
-        }
-        public void DrawBitmap(Bitmap bitmap, Rect src, Rect dst, Paint paint) => DrawBitmap(bitmap, src, dst.ToSK(), paint);
-        void DrawBitmap(Bitmap bitmap, Rect src, SKRect dst, Paint paint)
-        {
-            using var image = SKImage.FromBitmap(bitmap.SK);
-            SK.DrawImage(image, src?.ToSK() ?? new SKRect(0, 0, bitmap.Width, bitmap.Height), dst, new SKSamplingOptions(SKFilterMode.Linear), paint?.P);
         }
     }
 }

@@ -43,14 +43,6 @@ namespace Android.Graphics
         internal SKRect ToSK() => new SKRect(Left, Top, Right, Bottom);
     }
 
-    public class RectF : Java.Lang.Object
-    {
-        public float Left, Top, Right, Bottom;
-        public RectF(float left, float top, float right, float bottom) { Set(left, top, right, bottom); }
-        public void Set(float left, float top, float right, float bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
-        internal SKRect ToSK() => new SKRect(Left, Top, Right, Bottom);
-    }
-
     public class PorterDuff : Java.Lang.Object
     {
         public enum Mode { Clear }
@@ -71,7 +63,6 @@ namespace Android.Graphics
         public float TextSize { get; set; } = 12;
         public void SetARGB(int a, int r, int g, int b) => Color = new Color(r, g, b, a);
         public void SetStyle(Style style) => P.Style = (SKPaintStyle)style;
-        public Style GetStyle() => (Style)P.Style;
         public float MeasureText(string text) { using var f = Font(); return f.MeasureText(text); }
         internal SKFont Font() => new SKFont(SKTypeface.Default, TextSize);
     }

@@ -42,9 +42,7 @@ namespace Java.Lang
 
     public sealed class Class : Object
     {
-        Class(Type type) { Type = type; }
-        internal Type Type { get; }
-        public static Class FromType(Type type) => new Class(type);
+        Class() { }
     }
 
     public class Throwable : System.Exception { public Throwable() { } public Throwable(string message) : base(message) { } }
@@ -96,8 +94,5 @@ namespace Java.Util
 
 namespace Java.Interop
 {
-    public static class JavaObjectExtensions
-    {
-        public static T JavaCast<T>(this IJavaObject instance) where T : class, IJavaObject => (T)(object)instance;
-    }
+    public static class JavaObjectExtensions { }
 }

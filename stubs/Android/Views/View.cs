@@ -196,12 +196,9 @@ namespace Android.Views
         // ---- drawing ----
         public virtual void Draw(Canvas canvas)
         {
-            if (background != null) { background.SetBounds(0, 0, Width, Height); background.Draw(canvas); }
             OnDraw(canvas);
-            DispatchDraw(canvas);
         }
         protected virtual void OnDraw(Canvas canvas) { }
-        protected virtual void DispatchDraw(Canvas canvas) { }
 
         // ---- scrolling ----
         public virtual void ScrollTo(int x, int y)

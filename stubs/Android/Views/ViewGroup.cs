@@ -136,19 +136,6 @@ namespace Android.Views
         }
         protected override void OnLayout(bool changed, int l, int t, int r, int b) { }
 
-        // ---- drawing ----
-        protected override void DispatchDraw(Canvas canvas)
-        {
-            foreach (var c in children)
-            {
-                if (c.Visibility != ViewStates.Visible) continue;
-                canvas.Save();
-                canvas.Translate(c.GetX() - ScrollX, c.GetY() - ScrollY);
-                c.Draw(canvas);
-                canvas.Restore();
-            }
-        }
-
         // ---- touch ----
         public virtual bool OnInterceptTouchEvent(MotionEvent ev) => false;
         public virtual void RequestDisallowInterceptTouchEvent(bool disallowIntercept)

@@ -103,26 +103,6 @@ namespace Android.Widget
             contentH += (compound[1]?.Bounds.Height() ?? 0) + (compound[3]?.Bounds.Height() ?? 0);
             MeasureContent(System.Math.Min(textW, System.Math.Max(0, avail)) + extraW, contentH, widthMeasureSpec, heightMeasureSpec);
         }
-
-        protected override void OnDraw(Canvas canvas)
-        {
-            for (int i = 0; i < 4; i++)
-            {
-                var d = compound[i];
-                if (d == null) continue;
-                canvas.Save();
-                int w = d.Bounds.Width(), h = d.Bounds.Height();
-                int x = i == 0 ? PaddingLeft : i == 2 ? Width - PaddingRight - w : (Width - w) / 2;
-                int y = i == 1 ? PaddingTop : i == 3 ? Height - PaddingBottom - h : (Height - h) / 2;
-                canvas.Translate(x, y);
-                d.Draw(canvas);
-                canvas.Restore();
-            }
-            if (string.IsNullOrEmpty(text)) return;
-            using var paint = new Paint { TextSize = textSize, Color = CurrentTextColor, AntiAlias = true };
-            int left = PaddingLeft + (compound[0] != null ? compound[0].Bounds.Width() + CompoundDrawablePadding : 0);
-            canvas.DrawText(text, left, PaddingTop + textSize, paint);
-        }
     }
 
     public class EditText : TextView

@@ -35,22 +35,6 @@ namespace Android.Widget
         protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec) =>
             MeasureContent(Math.Max(0, drawable?.IntrinsicWidth ?? 0), Math.Max(0, drawable?.IntrinsicHeight ?? 0), widthMeasureSpec, heightMeasureSpec);
 
-        protected override void OnDraw(Canvas canvas)
-        {
-            if (drawable == null) return;
-            int w = Width - PaddingLeft - PaddingRight, h = Height - PaddingTop - PaddingBottom;
-            int dw = drawable.IntrinsicWidth, dh = drawable.IntrinsicHeight;
-            if (scaleType == ScaleType.FitXy || dw <= 0 || dh <= 0) drawable.SetBounds(PaddingLeft, PaddingTop, PaddingLeft + w, PaddingTop + h);
-            else
-            {
-                float s = scaleType == ScaleType.Center ? 1 : scaleType == ScaleType.CenterInside ? Math.Min(1, Math.Min(w / (float)dw, h / (float)dh))
-                    : scaleType == ScaleType.CenterCrop ? Math.Max(w / (float)dw, h / (float)dh) : Math.Min(w / (float)dw, h / (float)dh);
-                int sw = (int)(dw * s), sh = (int)(dh * s), x = PaddingLeft + (w - sw) / 2, y = PaddingTop + (h - sh) / 2;
-                drawable.SetBounds(x, y, x + sw, y + sh);
-            }
-            drawable.Draw(canvas);
-        }
-
         public sealed class ScaleType : Java.Lang.Object
         {
             readonly string name;

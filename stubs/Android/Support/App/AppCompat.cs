@@ -6,12 +6,7 @@ using Java.Lang;
 
 namespace Android.Support.V7.App
 {
-    public interface IAppCompatCallback : Android.Runtime.IJavaObject
-    {
-        void OnSupportActionModeFinished(Android.Support.V7.View.ActionMode mode);
-        void OnSupportActionModeStarted(Android.Support.V7.View.ActionMode mode);
-        Android.Support.V7.View.ActionMode OnWindowStartingSupportActionMode(Android.Support.V7.View.ActionMode.ICallback callback);
-    }
+    public interface IAppCompatCallback : Android.Runtime.IJavaObject { }
 
     public class ActionBar : Java.Lang.Object
     {
@@ -87,13 +82,9 @@ namespace Android.Support.V7.App
         public AppCompatActivity() { }
 
         public AppCompatDelegate Delegate => @delegate ??= AppCompatDelegate.Create(this, this);
-        public override MenuInflater MenuInflater => Delegate.MenuInflater;
-        public override void SetContentView(int layoutResID) => Delegate.SetContentView(layoutResID);
         public override void SetContentView(Android.Views.View view) => Delegate.SetContentView(view);
         public override void SetContentView(Android.Views.View view, ViewGroup.LayoutParams @params) => Delegate.SetContentView(view, @params);
-        public override void AddContentView(Android.Views.View view, ViewGroup.LayoutParams @params) => Delegate.AddContentView(view, @params);
         public override Android.Views.View FindViewById(int id) => Delegate.FindViewById(id);
-        public override void InvalidateOptionsMenu() => Delegate.InvalidateOptionsMenu();
 
         protected override void OnCreate(Bundle savedInstanceState) { Delegate.InstallViewFactory(); Delegate.OnCreate(savedInstanceState); base.OnCreate(savedInstanceState); }
         protected override void OnPostCreate(Bundle savedInstanceState) { base.OnPostCreate(savedInstanceState); Delegate.OnPostCreate(savedInstanceState); }
