@@ -328,10 +328,10 @@ namespace Universal.Android.Tests
             pager.AddPage(pages[2]);
             pager.AddPages(Resource.Layout.loading_overlay, Resource.Layout.image_selector_image_item);
             Assert.Equal(5, dots.Count);
-            Assert.Equal(pager.Pages, Shown(recycler));
+            Assert.Equal(pager.Pages, ShownPages(recycler));
             pager.RemovePage(pages[1]);
             Assert.Equal(4, dots.Count);
-            Assert.Equal(pager.Pages, Shown(recycler));
+            Assert.Equal(pager.Pages, ShownPages(recycler));
             Assert.Same(pages[0], pager.CurrentPage);
 
             var order = new List<int>();
@@ -348,7 +348,7 @@ namespace Universal.Android.Tests
             Assert.Equal(new[] { 18, 24, 18, 18 }, DotSizes(dots));
             Assert.Throws<NotSupportedException>(() => recycler.SetAdapter(new PagedRecyclerView.Adapter(activity)));
             pager.AddPage(pages[1]);
-            Assert.Equal(new View[] { pages[0], pages[2], pager.Pages.ElementAt(2), pager.Pages.ElementAt(3), pages[1] }, Shown(recycler));
+            Assert.Equal(new View[] { pages[0], pages[2], pager.Pages.ElementAt(2), pager.Pages.ElementAt(3), pages[1] }, ShownPages(recycler));
 
             var loose = new SwipeViewPager(activity);
             var inner = new View(activity) { Id = 4242 };
@@ -358,7 +358,7 @@ namespace Universal.Android.Tests
             Assert.Same(inner, loose.FindViewById<View>(4242));
         }
 
-        static View[] Shown(ViewGroup recycler) =>
+        static View[] ShownPages(ViewGroup recycler) =>
             Enumerable.Range(0, recycler.ChildCount).Select(i => ((ViewGroup)recycler.GetChildAt(i)).GetChildAt(0)).ToArray();
 
         static int[] DotSizes(PageIndicatorView dots) =>
