@@ -126,9 +126,10 @@ namespace Universal.Android.Widget
             this.ButtonPrevious = this.FindViewById<ImageButton>(Resource.Id.ButtonPrevious);
             this.TextViewTitle = this.FindViewById<TextView>(Resource.Id.TextViewTitle);
             this.ButtonNext = this.FindViewById<ImageButton>(Resource.Id.ButtonNext);
-            // -1 means "not set in XML", which keeps the layout's own title size and colour.
+            // -1, or null for the colour, means "not set in XML", which keeps the layout's own title
+            // size and colour.
             var textSize = -1;
-            var textColor = -1;
+            int? textColor = null;
             if (attrs != null)
             {
                 TypedArray styledAttributes = this.Context.ObtainStyledAttributes(
@@ -136,7 +137,7 @@ namespace Universal.Android.Widget
                     Resource.Styleable.DateArrowPickerView
                 );
                 textSize = styledAttributes.GetDimensionPixelSize(Resource.Styleable.DateArrowPickerView_android_textSize, -1);
-                textColor = styledAttributes.GetResourceId(Resource.Styleable.DateArrowPickerView_android_textColor, -1);
+                textColor = styledAttributes.HasValue(Resource.Styleable.DateArrowPickerView_android_textColor) ? styledAttributes.GetColor(Resource.Styleable.DateArrowPickerView_android_textColor, 0) : null;
                 styledAttributes.Recycle();
             }
 
@@ -144,9 +145,9 @@ namespace Universal.Android.Widget
             {
                 this.TextViewTitle.SetTextSize(ComplexUnitType.Px, textSize);
             }
-            if (textColor != -1)
+            if (textColor != null)
             {
-                this.TextViewTitle.SetTextColor(new global::Android.Graphics.Color(ContextCompat.GetColor(this.Context, textColor)));
+                this.TextViewTitle.SetTextColor(new global::Android.Graphics.Color(textColor.Value));
             }
             this.ButtonPrevious.Click += (sender, eventArgs) =>
             {

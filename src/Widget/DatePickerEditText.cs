@@ -88,6 +88,7 @@ namespace Universal.Android.Widget
             // Falls back to day, abbreviated month and four-digit year when the format attribute
             // is absent.
             this.Format = attributes.GetString(Resource.Styleable.DatePickerEditText_format) ?? "dd-MMM-yyyy";
+            attributes.Recycle();
 
             this.Click += (sender, eventArgs) =>
             {

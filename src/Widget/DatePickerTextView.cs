@@ -78,6 +78,7 @@ namespace Universal.Android.Widget
             // below.
             var attributes = this.Context.ObtainStyledAttributes(attrs, Resource.Styleable.DatePickerTextView);
             this.Format = attributes.GetString(Resource.Styleable.DatePickerTextView_format) ?? "dd-MMM-yyyy";
+            attributes.Recycle();
 
             // A plain TextView has no cursor or keyboard, so a tap on it simply opens the picker.
             this.Click += (sender, eventArgs) =>

@@ -60,7 +60,7 @@ namespace Universal.Android.Widget
                     mExpandable = value;
 
                     // Only the button's visibility changes. Taps on LinearLayoutContent still call
-                    // OnToggleExpansion.
+                    // OnToggleExpansion, which then can only collapse a section still shown.
                     if (mExpandable)
                     {
                         ImageButtonExpand.Visibility = ViewStates.Visible;
@@ -141,7 +141,10 @@ namespace Universal.Android.Widget
 
         protected virtual void OnToggleExpansion(object sender, EventArgs eventArgs)
         {
-            IsExpanded = !IsExpanded;
+            if (Expandable || IsExpanded)
+            {
+                IsExpanded = !IsExpanded;
+            }
         }
 
         protected virtual void Expand()

@@ -38,6 +38,7 @@ namespace Universal.Android.Widget
                 // colorControlNormal comes from the layout attributes, with gray as the fallback.
                 var styledAttributes = context.ObtainStyledAttributes(attrs, new int[] { Resource.Attribute.colorControlNormal });
                 colorControlNormal = styledAttributes.GetColor(0, (int)colorControlNormal);
+                styledAttributes.Recycle();
             }
             this.ColorControlNormal = colorControlNormal;
         }

@@ -42,10 +42,10 @@ namespace Universal.Android.Widget
                     var pageSize = this.ComputeHorizontalScrollExtent();
                     // Example: with extent 1080 and offset 2700, the list is 540 into a page. 540
                     // is not over half, so it scrolls back 540 to 2160.
-                    var distanceIntoPage = currentOffset % pageSize;
+                    var distanceIntoPage = pageSize == 0 ? 0 : currentOffset % pageSize;
 
                     var toScroll = 0;
-                    if (currentOffset % pageSize > pageSize / 2)
+                    if (distanceIntoPage > pageSize / 2)
                     {
                         toScroll = pageSize - distanceIntoPage;
                     }
@@ -82,11 +82,11 @@ namespace Universal.Android.Widget
                 }
                 else
                 {
-                    // dx and dy become the distance still remaining.
-                    dx -= eventArgs.ScrollX - eventArgs.OldScrollX;
-                    dy -= eventArgs.ScrollY - eventArgs.OldScrollY;
+                    // The distance still remaining; dx and dy stay the whole distance.
+                    var remainingX = dx - totalX;
+                    var remainingY = dy - totalY;
 
-                    SmoothScrollBy(dx, dy);
+                    SmoothScrollBy(remainingX, remainingY);
                 }
             };
             this.ScrollChange += scrollChangeDelegate;

@@ -29,9 +29,9 @@ namespace Universal.Android.Widget
     {
         protected ISurfaceHolder SurfaceHolder { get; set; }
 
-        protected Color StrokeColor { get; set; }
+        protected Color StrokeColor { get; set; } = new Color(0, 0, 0, 255);
 
-        protected float StrokeWidth { get; set; }
+        protected float StrokeWidth { get; set; } = 4;
 
         public TextView TextViewSigningPrompt { get; protected set; }
 
@@ -246,7 +246,7 @@ namespace Universal.Android.Widget
             canvas.Clear();
             if (Signature != null)
             {
-                // Uses the stroke colour and width read from attributes.
+                // Uses the stroke colour and width read from attributes, or their defaults.
                 canvas.DrawVectorSignature(Signature, StrokeColor, StrokeWidth);
             }
             SurfaceHolder.UnlockCanvasAndPost(canvas);

@@ -154,15 +154,15 @@ namespace Universal.Android.Widget
 
             try
             {
-                // This one drawable instance is shared by all seven containers. If it is missing
+                // Each of the seven containers gets its own drawable instance. If it is missing
                 // or unreadable, each container keeps its own default background.
                 var backgroundDrawable = typedArray.GetDrawable(Resource.Styleable.WeekDatePickerView_containerBackground);
                 if (backgroundDrawable != null)
                 {
                     DateContainers.ForEach(delegate (WeekDatePickerDateContainer x)
                     {
-                        x.UnselectedBackground = backgroundDrawable;
-                        x.Background = backgroundDrawable;
+                        x.UnselectedBackground = typedArray.GetDrawable(Resource.Styleable.WeekDatePickerView_containerBackground);
+                        x.Background = x.UnselectedBackground;
                     });
                 }
             }
@@ -176,7 +176,7 @@ namespace Universal.Android.Widget
                 {
                     DateContainers.ForEach(delegate (WeekDatePickerDateContainer x)
                     {
-                        x.SelectedBackground = selectedBackgroundDrawable;
+                        x.SelectedBackground = typedArray.GetDrawable(Resource.Styleable.WeekDatePickerView_containerSelectedBackground);
                     });
                 }
             }

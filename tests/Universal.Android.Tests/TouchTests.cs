@@ -313,6 +313,11 @@ namespace Universal.Android.Tests
             Assert.Equal(ViewStates.Gone, view.ButtonClear.Visibility);
             Gesture(activity.Window.DecorView, (10, 700), (10, 400));
             Assert.NotEqual(0, scroll.ScrollY);
+
+            var plain = new SignatureView(activity);
+            activity.SetContentView(plain);
+            Gesture(activity.Window.DecorView, (10, 20), (10, 320));
+            Assert.NotEqual(0, Pixel(plain.SurfaceView, 10, 200));
         }
 
         [Fact]
@@ -323,6 +328,8 @@ namespace Universal.Android.Tests
             activity.SetContentView(pager);
             var recycler = pager.FindViewById<PagedRecyclerView>(Resource.Id.PagedRecyclerView);
             var dots = pager.FindViewById<PageIndicatorView>(Resource.Id.PageIndicatorView);
+            Send(activity.Window.DecorView, MotionEventActions.Down, 500, 500);
+            Send(activity.Window.DecorView, MotionEventActions.Up, 500, 500);
             var pages = Enumerable.Range(0, 3).Select(i => new FrameLayout(activity)).ToArray();
             pager.AddPages(pages[0], pages[1]);
             pager.AddPage(pages[2]);

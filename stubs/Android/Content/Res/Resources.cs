@@ -98,6 +98,7 @@ namespace Android.Content.Res
 
         Resources Res => context?.Resources ?? Resources.System;
         public void Recycle() { }
+        public bool HasValue(int index) => values[index] != null;
 
         public string GetString(int index)
         {
