@@ -6,7 +6,7 @@ namespace Universal.Android
    /// <summary>
    /// Animation that can be used to transform, scale or rotate Views.
    /// </summary>
-   public class Animation : global::Android.Views.Animations.Animation
+   public class AnimationProxy : global::Android.Views.Animations.Animation
    {
       #region Properties
 
@@ -142,6 +142,6 @@ namespace Universal.Android
 
       #endregion
 
-   }//Animation
+   }//AnimationProxy
 
 }//Universal.Android

@@ -110,8 +110,8 @@ namespace Universal.Android.Extensions
         /// <param name="Activity">Activity to show loading overlay on</param>
         public static void ShowLoadingOverlay(this Activity Activity)
         {
-            // clear map
-            mActivityLoadingScreenMap.Clear();
+            // hide an overlay this Activity already shows, so none is left in the window
+            Activity.HideLoadingOverlay();
 
             // create loading overlay view
             LayoutInflater layoutInflater = LayoutInflater.From(Activity);

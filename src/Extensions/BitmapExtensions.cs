@@ -73,10 +73,10 @@ namespace Universal.Android.Extensions
         public static MemoryStream ToMemoryStream(this Bitmap Bitmap, Bitmap.CompressFormat format)
         {
             MemoryStream memoryStream = new MemoryStream();
-            // PNG is lossless and ignores the quality argument. Lossy formats read 0 as lowest
+            // PNG is lossless and ignores the quality argument. Lossy formats read 100 as highest
             // quality. The stream is left positioned at its end, so seek to 0 before reading it;
             // ToArray is unaffected.
-            Bitmap.Compress(format, 0, memoryStream);
+            Bitmap.Compress(format, 100, memoryStream);
             return memoryStream;
         }
 

@@ -300,8 +300,14 @@ namespace Universal.Android.Extensions
                     // DownloadsProvider
                     var id = DocumentsContract.GetDocumentId(uri);
                     // The document ID is parsed as a long row ID and appended to the public
-                    // downloads URI. A non-numeric ID makes long.Parse throw FormatException.
-                    var contentUri = ContentUris.WithAppendedId(Uri.Parse("content://downloads/public_downloads"), long.Parse(id));
+                    // downloads URI. A non-numeric ID, such as the prefixed IDs of newer versions,
+                    // gives null.
+                    if (!long.TryParse(id, out long rowId))
+                    {
+                        return null;
+                    }
+
+                    var contentUri = ContentUris.WithAppendedId(Uri.Parse("content://downloads/public_downloads"), rowId);
 
                     return GetDataColumn(contentUri, null, null);
                 }
@@ -311,7 +317,7 @@ namespace Universal.Android.Extensions
                     var docId = DocumentsContract.GetDocumentId(uri);
                     // IDs look like "image:42". The type picks the MediaStore table, and the
                     // number after the colon is matched against _id. An unknown type leaves
-                    // contentUri null when Query is called.
+                    // contentUri null and gives null.
                     var split = docId.Split(":".ToCharArray());
                     var type = split[0];
 
@@ -338,7 +344,7 @@ namespace Universal.Android.Extensions
                         split[1]
                     };
 
-                    return GetDataColumn(contentUri, selection, selectionArgs);
+                    return contentUri == null ? null : GetDataColumn(contentUri, selection, selectionArgs);
                 }
             }
             else

@@ -124,7 +124,17 @@ namespace Universal.Android.Widget
                         eventArgs.Handled = true;
                     }
                 }
-                else eventArgs.Handled = this.OnTouchEvent(motionEvent);
+                else
+                {
+                    // A cancel ends the gesture without a click, so the pending long press goes too.
+                    if (action == MotionEventActions.Cancel)
+                    {
+                        mHandler.RemoveCallbacks(OnLongPressed);
+                        mLongPressed = false;
+                    }
+
+                    eventArgs.Handled = this.OnTouchEvent(motionEvent);
+                }
             };
         }
 

@@ -4,8 +4,10 @@ using Android.Util;
 using Android.Views;
 
 using System;
+using System.Linq;
 using Android.Content.PM;
 using Android.OS;
+using Universal.Android.Extensions;
 
 namespace Universal.Android.Widget
 {
@@ -48,6 +50,7 @@ namespace Universal.Android.Widget
             {
                 var a = this.Context.ObtainStyledAttributes(attrs, Resource.Styleable.MovableFloatingActionButton);
                 this.RequireLongPress = a.GetBoolean(Resource.Styleable.MovableFloatingActionButton_requireLongPress, false);
+                a.Recycle();
             }
 
             this.SetOnTouchListener(this);
@@ -71,8 +74,8 @@ namespace Universal.Android.Widget
 
                 if (RequireLongPress)
                 {
-                    // OnLongPressed fires after the system long-press timeout unless Up removes it
-                    // first.
+                    // OnLongPressed fires after the system long-press timeout unless Up or Cancel
+                    // removes it first.
                     mHandler.PostDelayed(OnLongPressed, ViewConfiguration.LongPressTimeout);
                 }
 
@@ -98,8 +101,8 @@ namespace Universal.Android.Widget
                     newY = Math.Max(layoutParameters.TopMargin, newY);
                     newY = Math.Min(parentHeight - viewHeight - layoutParameters.BottomMargin, newY);
 
-                    // Both axes must pass the tolerance before the pressed highlight is cleared.
-                    if (!RequireLongPress && this.Pressed && Math.Abs(motionEvent.RawX - mDownRawX) > DragTolerance && Math.Abs(motionEvent.RawY - mDownRawY) > DragTolerance)
+                    // Either axis passing the tolerance clears the pressed highlight.
+                    if (!RequireLongPress && this.Pressed && (Math.Abs(motionEvent.RawX - mDownRawX) > DragTolerance || Math.Abs(motionEvent.RawY - mDownRawY) > DragTolerance))
                     {
                         this.Pressed = false;
                     }
@@ -139,11 +142,22 @@ namespace Universal.Android.Widget
                 }
                 else
                 {
+                    if (this.Pressed) this.Pressed = false;
                     mLongPressed = false;
                     return true;
                 }
             }
-            else return OnTouchEvent(motionEvent);
+            else
+            {
+                // A cancel ends the gesture without a click, so the pending long press goes too.
+                if (action == MotionEventActions.Cancel)
+                {
+                    mHandler.RemoveCallbacks(OnLongPressed);
+                    mLongPressed = false;
+                }
+
+                return OnTouchEvent(motionEvent);
+            }
         }
 
         /// <summary>
@@ -154,7 +168,9 @@ namespace Universal.Android.Widget
             mLongPressed = true;
             if (this.Pressed) this.Pressed = false;
 
-            if (RequireLongPress && VibrateOnLongPress)
+            // Vibrates only when the manifest declares VIBRATE, because vibrating without it
+            // throws a SecurityException.
+            if (RequireLongPress && VibrateOnLongPress && this.Context.GetManifestPermissions().Contains(global::Android.Manifest.Permission.Vibrate))
             {
                 var vibrator = (Vibrator)this.Context.GetSystemService(Context.VibratorService);
                 // VibrationEffect exists from API 26 on. Older versions use the duration-only

@@ -112,7 +112,7 @@ namespace Universal.Android.Tests
             var activity = Host.Start<Activity>();
             var view = new View(activity);
             activity.SetContentView(view);
-            var animation = new AnimationProxy { Duration = 100 };
+            var animation = new Animation.AnimationProxy { Duration = 100 };
             var log = new List<string>();
             animation.OnInitialize += (w, h, pw, ph) => log.Add($"init {w}x{h} {pw}x{ph}");
             animation.OnEnsureInterpolator += () => log.Add("ensure");
@@ -143,6 +143,14 @@ namespace Universal.Android.Tests
             Assert.False(animation.GetTransformation(0, new Transformation()) || animation.GetTransformation(0, new Transformation(), 1)
                 || animation.WillChangeBounds() || animation.WillChangeTransformationMatrix());
             Assert.Equal(7, animation.ComputeDurationHint());
+
+            var older = new Universal.Android.AnimationProxy { Duration = 100 };
+            log.Clear();
+            older.OnApplyTransformation += (t, tr) => log.Add("apply " + t);
+            older.OnWillChangeBounds += () => false;
+            view.StartAnimation(older);
+            Assert.Equal(new[] { "apply 0", "apply 1" }, log);
+            Assert.False(older.WillChangeBounds());
         }
 
         [Fact]

@@ -69,6 +69,13 @@ namespace Universal.Android.Tests
             Assert.False(activity.IsShowingLoadingOverlay());
             Assert.Equal((0f, ViewStates.Gone), (overlay.Alpha, overlay.Visibility));
             Assert.Empty(windows.Views);
+            first.ShowLoadingOverlay();
+            activity.ShowLoadingOverlay();
+            activity.ShowLoadingOverlay();
+            Assert.Equal(2, windows.Views.Count);
+            first.HideLoadingOverlay();
+            activity.HideLoadingOverlay();
+            Assert.Empty(windows.Views);
 
             activity.FinishAndKill();
             Assert.True(first.IsDestroyed && activity.IsDestroyed);
@@ -144,7 +151,10 @@ namespace Universal.Android.Tests
             Assert.Equal(png, small.ToMemoryStream().ToArray());
             var decoded = BitmapFactory.DecodeByteArray(png, 0, png.Length);
             Assert.Equal((40, 30, Color.Red.ToArgb()), (decoded.Width, decoded.Height, decoded.GetPixel(0, 0)));
-            Assert.Equal(new byte[] { 0xFF, 0xD8 }, small.ToByteArray(Bitmap.CompressFormat.Jpeg).Take(2));
+            var jpeg = small.ToByteArray(Bitmap.CompressFormat.Jpeg);
+            Assert.Equal(new byte[] { 0xFF, 0xD8 }, jpeg.Take(2));
+            var corner = new Color(BitmapFactory.DecodeByteArray(jpeg, 0, jpeg.Length).GetPixel(0, 0));
+            Assert.True(corner.R > 250 && corner.B < 4);
 
             var path = System.IO.Path.Combine(Dir, "small.png");
             File.WriteAllBytes(path, png);
@@ -286,7 +296,9 @@ namespace Universal.Android.Tests
         [InlineData("content://com.android.externalstorage.documents/document/1234-ABCD%3ADCIM%2Fa.jpg", null)]
         [InlineData("content://com.android.providers.downloads.documents/document/7", "/sdcard/Download/d.pdf")]
         [InlineData("content://com.android.providers.media.documents/document/image%3A42", "/sdcard/DCIM/i.jpg")]
+        [InlineData("content://com.android.providers.downloads.documents/document/msf%3A7", null)]
         [InlineData("content://com.android.providers.media.documents/document/video%3A42", "/sdcard/Movies/v.mp4")]
+        [InlineData("content://com.android.providers.media.documents/document/document%3A42", null)]
         [InlineData("content://media/external/images/media/42", "/sdcard/DCIM/i.jpg")]
         [InlineData("content://com.google.android.apps.photos.content/0/https%3A%2F%2Fhost%2Fp.jpg", "https://host/p.jpg")]
         [InlineData("file:///sdcard/x%20y.jpg", "/sdcard/x y.jpg")]

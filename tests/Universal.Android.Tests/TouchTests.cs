@@ -173,6 +173,8 @@ namespace Universal.Android.Tests
             Assert.Equal((48f, 48f), (button.GetX(), button.GetY()));
             Assert.Equal(3, moved);
             Assert.Equal(0, clicks);
+            Gesture(decor, (100, 100), (400, 100));
+            Assert.False(button.Pressed);
         }
 
         [Theory]
@@ -232,6 +234,11 @@ namespace Universal.Android.Tests
                 Assert.Equal(new[] { (864f, 48f) }, positions);
                 Assert.Equal((864f, 48f), (recorder.GetX(), recorder.GetY()));
                 Assert.Equal(1, requests);
+                Send(decor, MotionEventActions.Down, 900, 100);
+                Send(decor, MotionEventActions.Cancel, 900, 100);
+                Thread.Sleep(300);
+                Gesture(decor, (900, 100), (900, 100));
+                Assert.Equal(2, requests);
             }
             finally { ViewConfiguration.LongPressTimeout = old; }
         }
