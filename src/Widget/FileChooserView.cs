@@ -178,11 +178,14 @@ namespace Universal.Android.Widget
                             {
                                 // Local Media Type And Name
                                 this.FileMediaType = new MediaType(lSlaveActivity.Instance.ContentResolver.GetType(lUri));
-                                this.FileName = System.IO.Path.GetFileName(lUri.ToString());
+                                // The provider's display name, as the address may end in an id
+                                ICursor lCursor = lSlaveActivity.Instance.ContentResolver.Query(lUri, new[] { OpenableColumns.DisplayName }, null, null, null);
+                                this.FileName = lCursor != null && lCursor.MoveToFirst() ? lCursor.GetString(0) : System.IO.Path.GetFileName(lUri.ToString());
+                                lCursor?.Close();
                                 this.TextView.Text = this.FileName;
 
                                 // Local Bytes
-                                Stream lInputStream = lSlaveActivity.Instance.ContentResolver.OpenInputStream(lUri);
+                                using (Stream lInputStream = lSlaveActivity.Instance.ContentResolver.OpenInputStream(lUri))
                                 // The whole file is copied into memory with no size limit.
                                 using (MemoryStream lMemoryStream = new MemoryStream())
                                 {

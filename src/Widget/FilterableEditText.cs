@@ -144,7 +144,11 @@ namespace Universal.Android.Widget
                     {
                         var textView = new TextView<T>(parent.Context);
                         textView.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
-                        textView.SetTextAppearance(16843679);
+                        // 16843679 is the theme attribute for list item text, so the style it
+                        // names is looked up before it is applied.
+                        TypedValue appearance = new TypedValue();
+                        Context.Theme.ResolveAttribute(16843679, appearance, true);
+                        textView.SetTextAppearance(appearance.ResourceId);
                         textView.Gravity = GravityFlags.CenterVertical;
 
                         // The one TypedValue is overwritten by every ResolveAttribute, so each
@@ -188,6 +192,7 @@ namespace Universal.Android.Widget
             {
                 var a = Context.ObtainStyledAttributes(attrs, Resource.Styleable.FilterableEditText);
                 ShowListOnEmptyFocus = a.GetBoolean(Resource.Styleable.FilterableEditText_showListOnEmptyFocus, false);
+                a.Recycle();
             }
 
             // Tapping a field that already has focus raises no focus change, so the tap repeats
@@ -364,12 +369,17 @@ namespace Universal.Android.Widget
             if (Text != string.Empty && MatchingElements.Any())
             {
                 var first = MatchingElements.First();
-                // The OnTextChanged this triggers never clears mValue for non-empty text, so the
-                // value set next stands.
+                // The OnTextChanged this triggers never clears mValue for non-empty text. It
+                // selects first itself when the list is closed and first is the one exact match,
+                // so HasItemSelected is reset before and the event is raised here only otherwise.
+                HasItemSelected = false;
                 Text = Projection(first);
-                mValue = first;
-                HasItemSelected = true;
-                ItemSelected?.Invoke(this, new ItemSelectedEventArgs<T>(first));
+                if (!HasItemSelected)
+                {
+                    mValue = first;
+                    HasItemSelected = true;
+                    ItemSelected?.Invoke(this, new ItemSelectedEventArgs<T>(first));
+                }
             }
             else
             {
@@ -483,9 +493,10 @@ namespace Universal.Android.Widget
             ListView = new ListView(Context);
             ListView.ItemClick += (itemClickSender, itemClickEventArgs) =>
             {
-                // The clicked row is cast to TextView, so the root of the row layout must be a
-                // TextView. Setting Text while the list is open only refreshes it.
-                Text = ((TextView)itemClickEventArgs.View).Text;
+                // The text is read where the adapter wrote it: the TextViewResourceId view inside a
+                // ListItemResourceId row, else the row itself. Setting Text while the list is open
+                // only refreshes it.
+                Text = (ListItemResourceId != null ? itemClickEventArgs.View.FindViewById<TextView>(TextViewResourceId) : (TextView)itemClickEventArgs.View).Text;
                 HasItemSelected = true;
                 ItemSelected?.Invoke(this, new ItemSelectedEventArgs(Text));
                 Context.GetSystemService("window").JavaCast<IWindowManager>().RemoveView(ListView);
@@ -496,6 +507,7 @@ namespace Universal.Android.Widget
             {
                 var a = Context.ObtainStyledAttributes(attrs, Resource.Styleable.FilterableEditText);
                 ShowListOnEmptyFocus = a.GetBoolean(Resource.Styleable.FilterableEditText_showListOnEmptyFocus, false);
+                a.Recycle();
             }
 
             Click += (sender, eventArgs) => OnClick();
@@ -664,9 +676,15 @@ namespace Universal.Android.Widget
 
             if (Text != string.Empty && MatchingElements.Any())
             {
+                // OnTextChanged selects on its own when the list is closed and the text is the one
+                // exact match, so the event is raised here only when it did not.
+                HasItemSelected = false;
                 Text = MatchingElements.First();
-                HasItemSelected = true;
-                ItemSelected?.Invoke(this, new ItemSelectedEventArgs(Text));
+                if (!HasItemSelected)
+                {
+                    HasItemSelected = true;
+                    ItemSelected?.Invoke(this, new ItemSelectedEventArgs(Text));
+                }
             }
             else
             {

@@ -43,9 +43,21 @@ namespace Universal.Android.Widget
         public Int32 ColumnCount
         {
             get { return mColumnCount; }
-            // Rows that already exist keep the cell count they were built with, while the index
-            // math in PlaceGridItem and remove uses this value.
-            set { mColumnCount = value; }
+            // Rows are built anew with the new cell count and the items placed back in order, so
+            // the index math in PlaceGridItem and remove matches every row.
+            set
+            {
+                var items = mRows.SelectMany(x => x.Cells).SelectMany(x => x.EnumerateChildren()).ToList();
+                foreach (var row in mRows)
+                {
+                    row.Cells.ForEach(x => x.RemoveAllViews());
+                    RemoveView(row);
+                }
+                mRows.Clear();
+                mColumnCount = value;
+                for (var i = 0; i < items.Count; i++)
+                    PlaceGridItem(items[i], i);
+            }
         }
         public IEnumerable<Bitmap> Images => mImageData.Select(x => x.image);
         public IEnumerable<ExifInterface> ExifData => mImageData.Select(x => x.exifData);
@@ -142,9 +154,22 @@ namespace Universal.Android.Widget
                                 {
                                     // Without a delegate, permission is requested directly only if
                                     // the manifest declares it and the context is an Activity.
-                                    // Otherwise this throws.
+                                    // Otherwise this throws. The helper activity asks, stays open
+                                    // for the answer and loads the photo after a grant.
                                     if (Context.GetManifestPermissions().Contains(Permission.WriteExternalStorage) && Context is Activity)
-                                        ActivityCompat.RequestPermissions((Activity)Context, new[] { Permission.WriteExternalStorage }, 0);
+                                    {
+                                        slaveActivity.Instance.RequestPermissionsResult += (permissionRequestCode, permissions, grantResults) =>
+                                        {
+                                            if (grantResults.Contains(APIPermission.Granted))
+                                            {
+                                                var uri = global::Android.Net.Uri.FromFile(file);
+                                                AddImage(Context.ContentResolver.GetUprightBitmap(uri), Context.ContentResolver.GetExifInterface(uri));
+                                            }
+                                            slaveActivity.Instance.Finish();
+                                        };
+                                        ActivityCompat.RequestPermissions(slaveActivity.Instance, new[] { Permission.WriteExternalStorage }, 0);
+                                        return;
+                                    }
                                     else
                                         throw new PermissionsRequiredException(new[] { Permission.WriteExternalStorage });
                                 }
@@ -177,7 +202,7 @@ namespace Universal.Android.Widget
                             }
                         }
                         // Runs for every result code of request 0, so the helper activity also
-                        // closes on cancel.
+                        // closes on cancel. Only a pending permission request returns before it.
                         slaveActivity.Instance.Finish();
                     }
                 };

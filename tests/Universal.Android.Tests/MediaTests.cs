@@ -79,8 +79,8 @@ namespace Universal.Android.Tests
             return new Intent();
         }
 
-        static ViewGroup Cell(ViewGroup grid, int i) => (ViewGroup)((ViewGroup)((ViewGroup)grid.GetChildAt(i / 3)).GetChildAt(i % 3)).GetChildAt(0);
-        static Bitmap Shown(ViewGroup grid, int i) => ((BitmapDrawable)Cell(grid, i).FindViewById<ImageView>(Resource.Id.ImageView).Drawable).Bitmap;
+        static ViewGroup Cell(ViewGroup grid, int i, int columns = 3) => (ViewGroup)((ViewGroup)((ViewGroup)grid.GetChildAt(i / columns)).GetChildAt(i % columns)).GetChildAt(0);
+        static Bitmap Shown(ViewGroup grid, int i, int columns = 3) => ((BitmapDrawable)Cell(grid, i, columns).FindViewById<ImageView>(Resource.Id.ImageView).Drawable).Bitmap;
         static bool Red(Bitmap b, int x, int y) => (b.GetPixel(x, y) >> 16 & 255) > 128;
 
         static FileChooserView.FileChosenEventArgs Pick(FileChooserView view, Result code, Uri uri)
@@ -140,7 +140,7 @@ namespace Universal.Android.Tests
             var bytes = view.FileBytes;
 
             var args = Pick(view, Result.Canceled, null);
-            Assert.Equal((uri, uri.LastPathSegment, "image/jpeg"), (args.Uri, args.Name, args.MediaType.ToString()));
+            Assert.Equal((uri, "kept.jpg", "image/jpeg"), (args.Uri, args.Name, args.MediaType.ToString()));
             Assert.Same(bytes, args.Bytes);
 
             var file = Uri.Parse("file:///sdcard/a.jpg");
@@ -179,6 +179,13 @@ namespace Universal.Android.Tests
             Assert.Equal(4, selector.ExifData.Count());
             Assert.Null(Cell(selector, 4).FindViewById(Resource.Id.ImageView));
             Assert.DoesNotContain(Application.Activities, a => a is SlaveActivity);
+
+            // A wider grid set later takes the images again, four to a row.
+            selector.ColumnCount = 4;
+            foreach (var i in Enumerable.Range(1, 4)) selector.AddImage(Bitmap.CreateBitmap(i, i, Bitmap.Config.Argb8888));
+            Assert.Equal(3, selector.ChildCount);
+            Assert.Equal(new[] { 8, 30, 1, 2, 3, 4 }, Enumerable.Range(2, 6).Select(i => Shown(selector, i, 4).Width));
+            Assert.Null(Cell(selector, 8, 4).FindViewById(Resource.Id.ImageView));
         }
 
         [Theory]
@@ -238,7 +245,7 @@ namespace Universal.Android.Tests
             selector = new ImageSelector(activity);
             Cell(selector, 0).PerformClick();
             foreach (var f in Directory.GetFiles(Dcim)) File.Delete(f);
-            Assert.Empty(selector.Images);
+            Assert.Equal(30, selector.Images.Single().Width);
             Assert.Equal(global::Android.Content.PM.Permission.Granted, activity.CheckSelfPermission(global::Android.Manifest.Permission.WriteExternalStorage));
         }
 

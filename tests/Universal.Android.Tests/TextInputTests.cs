@@ -157,6 +157,13 @@ namespace Universal.Android.Tests
             Assert.Null(Rows(field.ListView));
             Assert.False(ime.IsAcceptingText);
             Assert.False(field.DispatchKeyEventPreIme(new KeyEvent(KeyEventActions.Down, Keycode.Back)));
+
+            // A row layout whose root holds the TextView.
+            field.ListItemResourceId = Layouts.Resource.Layout.list_row;
+            field.TextViewResourceId = global::Android.Resource.Id.Text1;
+            field.Text = "n";
+            field.ListView.PerformItemClick(field.ListView.GetChildAt(0), 0, 0);
+            Assert.Equal("Banana", picked);
         }
 
         [Theory]

@@ -16,7 +16,7 @@ namespace Universal.Android.Tests.Layouts
     // The test app's own resources, found by id like an app's generated Resource class.
     public static class Resource
     {
-        public static class Layout { public const int value_controls = 0x7f3f0001; }
+        public static class Layout { public const int value_controls = 0x7f3f0001, list_row = 0x7f3f0002; }
     }
 }
 

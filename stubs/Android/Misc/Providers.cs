@@ -1,4 +1,4 @@
-// Stand-in for the Android platform: Android.Provider (Settings.Secure, MediaStore, DocumentsContract) and Android.Speech.RecognizerIntent.
+// Stand-in for the Android platform: Android.Provider (Settings.Secure, MediaStore, OpenableColumns, DocumentsContract) and Android.Speech.RecognizerIntent.
 using Android.Content;
 using Uri = Android.Net.Uri;
 
@@ -37,6 +37,8 @@ namespace Android.Provider
         public sealed class Video { public sealed class Media { public static Uri ExternalContentUri { get; } = Uri.Parse("content://media/external/video/media"); } }
         public sealed class Audio { public sealed class Media { public static Uri ExternalContentUri { get; } = Uri.Parse("content://media/external/audio/media"); } }
     }
+
+    public static class OpenableColumns { public const string DisplayName = "_display_name"; }
 
     public sealed class DocumentsContract
     {

@@ -37,6 +37,7 @@ namespace Android.Util
     public class TypedValue : Java.Lang.Object
     {
         public int Data { get; set; }
+        public int ResourceId { get; set; }
         public static float ApplyDimension(ComplexUnitType unit, float value, DisplayMetrics metrics) => unit switch
         {
             ComplexUnitType.Dip => value * metrics.Density,
