@@ -97,13 +97,15 @@ namespace Universal.Android.Audio
         }
 
         /// <summary>
-        /// Each call creates a new AudioRecord and chunk list; the read loop keeps running until
-        /// StopRecordingAsync sets mEndRecording.
+        /// Each call creates a new AudioRecord and chunk list and measures silence afresh; the read
+        /// loop keeps running until StopRecordingAsync sets mEndRecording.
         /// </summary>
         public void StartRecording()
         {
             mEndRecording = false;
             mIsRecording = true;
+            CurrentSilenceDuration = 0;
+            mRmsLevels.Clear();
 
             mPcmChunks = new List<PcmChunk>();
 
@@ -140,6 +142,8 @@ namespace Universal.Android.Audio
         {
             // Bit depth is 16 for Pcm16bit and 8 for every other encoding.
             var pcmChunker = new PcmChunker(mAudioRecord.SampleRate, mAudioRecord.AudioFormat == Encoding.Pcm16bit ? 16 : 8, mAudioRecord.ChannelCount);
+            // Silent reads that follow before the loop sees the end flag start no second stop.
+            Task silenceStopTask = null;
             
             // read into buffer
             using (var ms = new System.IO.MemoryStream())
@@ -208,9 +212,9 @@ namespace Universal.Android.Audio
 
                         // The stop runs on a separate task because StopRecordingAsync awaits this
                         // very loop. Awaiting it here would never complete.
-                        if (CurrentSilenceDuration > Options.SilenceDuration)
+                        if (CurrentSilenceDuration > Options.SilenceDuration && silenceStopTask == null)
                         {
-                            Task.Run(async () =>
+                            silenceStopTask = Task.Run(async () =>
                             {
                                 AudioRecorderResult audioRecorderResult = await StopRecordingAsync();
                                 OnSilence?.Invoke(audioRecorderResult);

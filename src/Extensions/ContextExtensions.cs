@@ -99,13 +99,15 @@ namespace Universal.Android.Extensions
             // Wait for result
             var result = await tcs.Task;
 
-            // Any result other than Success throws a bare Exception with no message.
+            // Any result other than Success shuts the engine down and throws a bare Exception with no
+            // message.
             if (result == OperationResult.Success)
             {
                 return textToSpeech;
             }
             else
             {
+                textToSpeech.Shutdown();
                 throw new System.Exception();
             }
         }

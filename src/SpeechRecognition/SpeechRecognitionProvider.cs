@@ -40,7 +40,7 @@ namespace Universal.Android.SpeechRecognition
 
             // Only the best match is requested, and GetSpokenPhrase reads only the first entry.
             intent.PutExtra(RecognizerIntent.ExtraMaxResults, 1);
-            intent.PutExtra(RecognizerIntent.ExtraLanguage, Java.Util.Locale.Default);
+            intent.PutExtra(RecognizerIntent.ExtraLanguage, Java.Util.Locale.Default.ToLanguageTag());
 
             Context.StartActivityForResult(intent, requestCode);
         }

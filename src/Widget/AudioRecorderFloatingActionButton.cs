@@ -150,12 +150,25 @@ namespace Universal.Android.Widget
                                 {
                                      audioRead = mAudioRecord.Read(data, 0, data.Length); // fetch available bytes
                                 }
+                                // Appends at the end, then goes back to where the converter left
+                                // off so that it reads these samples next.
+                                long readPosition = mRawAudioStream.Position;
+                                mRawAudioStream.Seek(0, SeekOrigin.End);
                                 mRawAudioStream.Write(data, 0, audioRead);
+                                mRawAudioStream.Position = readPosition;
 
                                 // The capture buffer is reused for the converted output, so each
                                 // write is at most bufferSize bytes.
                                 audioRead = conversionStream.Read(data, 0, data.Length);
                                 writer.Write(data, 0, audioRead);
+                            }
+
+                            // Converted samples still pending when the recorder stops end the WAV.
+                            byte[] rest = new byte[bufferSize];
+                            int restRead;
+                            while ((restRead = conversionStream.Read(rest, 0, rest.Length)) > 0)
+                            {
+                                writer.Write(rest, 0, restRead);
                             }
                         }
                     }
@@ -177,9 +190,10 @@ namespace Universal.Android.Widget
 
             mAudioRecord.Stop();
 
-            // Spins until the recorder reports Stopped so that Release does not run on a recorder
-            // still capturing.
+            // Spins until the recorder reports Stopped, and waits for the recording task to leave
+            // its loop, so that Release does not run on a recorder still capturing or being read.
             while (mAudioRecord.RecordingState != RecordState.Stopped) {}
+            Task.WaitAny(mRecordingTask);
 
             // A released AudioRecord cannot be restarted. StartRecording always creates a fresh
             // one.
@@ -198,6 +212,7 @@ namespace Universal.Android.Widget
                         mAudioRecord.Stop();
 
                         while (mAudioRecord.RecordingState != RecordState.Stopped) {}
+                        Task.WaitAny(mRecordingTask);
 
                         mAudioRecord.Release();
                     }
@@ -233,6 +248,7 @@ namespace Universal.Android.Widget
 
                             return (recorder, sampleRate, bufferSize);
                         }
+                        recorder.Release();
                     }
                 } catch (Exception e) {
                     // A failure on one rate is only logged, and the next rate is tried.

@@ -343,7 +343,7 @@ namespace Universal.Android.Tests
             var sent = monitor.Intents[0];
             Assert.Equal(RecognizerIntent.LanguageModelFreeForm, sent.GetStringExtra(RecognizerIntent.ExtraLanguageModel));
             Assert.Equal(1, sent.GetIntExtra(RecognizerIntent.ExtraMaxResults, 0));
-            Assert.Equal(Java.Util.Locale.Default, sent.GetSerializableExtra(RecognizerIntent.ExtraLanguage));
+            Assert.Equal(Java.Util.Locale.Default.ToLanguageTag(), sent.GetStringExtra(RecognizerIntent.ExtraLanguage));
 
             var extras = new Bundle();
             extras.PutString(RecognizerIntent.ExtraLanguageModel, "web_search");

@@ -309,17 +309,24 @@ namespace Universal.Android.Tests
         static byte[] Tone(double seconds, double amplitude) =>
             Enumerable.Range(0, (int)(16000 * seconds)).SelectMany(i => BitConverter.GetBytes((short)(amplitude * 32767 * Math.Sin(i * 0.17)))).ToArray();
 
-        static async Task<AudioRecorderResult> RecordUntilSilence(byte[] source, int bufferSize, AudioRecorderOptions options)
+        static AudioRecorder Recorder(int bufferSize, AudioRecorderOptions options) => new AudioRecorder(AudioSource.Mic, 16000, ChannelIn.Mono, Encoding.Pcm16bit, bufferSize, options);
+
+        static async Task<AudioRecorderResult> RecordUntilSilence(byte[] source, AudioRecorder recorder)
         {
             AudioRecord.Source = new MemoryStream(source);
-            var recorder = new AudioRecorder(AudioSource.Mic, 16000, ChannelIn.Mono, Encoding.Pcm16bit, bufferSize, options);
             var silence = new TaskCompletionSource<AudioRecorderResult>();
-            recorder.OnSilence += r => silence.TrySetResult(r);
+            int raised = 0;
+            AudioRecorder.OnSilenceDelegate onSilence = r => { Interlocked.Increment(ref raised); silence.TrySetResult(r); };
+            recorder.OnSilence += onSilence;
             recorder.StartRecording();
             Assert.Same(silence.Task, await Task.WhenAny(silence.Task, Task.Delay(3000)));
+            // Silent reads after the one that reaches SilenceDuration do not stop the recording again.
+            await Task.Delay(200);
+            recorder.OnSilence -= onSilence;
+            Assert.Equal(1, raised);
             AudioRecord.Source = null;
             Assert.False(recorder.IsRecording);
-            Assert.True(recorder.TotalSilenceDuration > options.SilenceDuration);
+            Assert.True(recorder.TotalSilenceDuration > recorder.Options.SilenceDuration);
             Assert.Equal(source, silence.Task.Result.AudioBytes.Take(source.Length));
             return silence.Task.Result;
         }
@@ -327,7 +334,8 @@ namespace Universal.Android.Tests
         [Fact]
         public async Task J34_AudioRecorder_StopsItselfOnSilence()
         {
-            var result = await RecordUntilSilence(Tone(0.1, 0.5), AudioRecord.GetMinBufferSize(16000, ChannelIn.Mono, Encoding.Pcm16bit), new AudioRecorderOptions().ConfigureStopOnSilence(0.1, 0.05));
+            var options = new AudioRecorderOptions().ConfigureStopOnSilence(0.1, 0.05);
+            var result = await RecordUntilSilence(Tone(0.1, 0.5), Recorder(AudioRecord.GetMinBufferSize(16000, ChannelIn.Mono, Encoding.Pcm16bit), options));
 
             var path = System.IO.Path.GetTempFileName();
             await result.WriteToFileAsync(path);
@@ -336,6 +344,11 @@ namespace Universal.Android.Tests
             var data = new byte[wav.Length];
             wav.Read(data, 0, data.Length);
             Assert.Equal(result.AudioBytes, data);
+
+            // The next recording measures silence afresh: a pause shorter than SilenceDuration before speech does not stop it.
+            var recorder = Recorder(320, options);
+            await RecordUntilSilence(Tone(0.1, 0.5), recorder);
+            await RecordUntilSilence(Tone(0.05, 0).Concat(Tone(0.1, 0.5)).ToArray(), recorder);
         }
 
         // No static threshold: a level is silent only in the bottom 30% of the range once more than 10 were seen.
@@ -343,7 +356,7 @@ namespace Universal.Android.Tests
         [Fact]
         public async Task AudioRecorder_RelativeSilenceAcrossPartialChunks()
         {
-            await RecordUntilSilence(Tone(0.25, 0.5), 320, new AudioRecorderOptions().ConfigureStopOnSilence(0.1));
+            await RecordUntilSilence(Tone(0.25, 0.5), Recorder(320, new AudioRecorderOptions().ConfigureStopOnSilence(0.1)));
         }
 
         [Theory]

@@ -48,7 +48,6 @@ namespace Android.Content
         public Intent PutExtra(string name, int value) => Put(name, value);
         public Intent PutExtra(string name, IParcelable value) => Put(name, value);
         public Intent PutExtra(string name, IParcelable[] value) => Put(name, value);
-        public Intent PutExtra(string name, Java.IO.ISerializable value) => Put(name, value);
         public Intent PutExtras(Bundle extras) { X.PutAll(extras); return this; }
         public Intent PutStringArrayListExtra(string name, IList<string> value) => Put(name, value);
 
@@ -57,7 +56,6 @@ namespace Android.Content
         public int GetIntExtra(string name, int defaultValue) => extras == null ? defaultValue : extras.Read(name, defaultValue);
         public IList<string> GetStringArrayListExtra(string name) => extras?.Read<IList<string>>(name, null);
         public Java.Lang.Object GetParcelableExtra(string name) => extras?.Read<Java.Lang.Object>(name, null) is IParcelable p ? (Java.Lang.Object)p : null;
-        public Java.IO.ISerializable GetSerializableExtra(string name) => extras?.Read<Java.IO.ISerializable>(name, null);
 
         public override string ToString() => $"Intent {{ act={Action} dat={Data} typ={Type} cmp={Component?.ClassName} }}";
     }

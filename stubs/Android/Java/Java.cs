@@ -87,6 +87,7 @@ namespace Java.Util
         Locale(string tag) { this.tag = tag; }
         public static Locale Default => new Locale(System.Globalization.CultureInfo.CurrentCulture.Name.Replace('-', '_') is { Length: > 0 } n ? n : "en_US");
         public override string ToString() => tag;
+        public string ToLanguageTag() => tag.Replace('_', '-');
         public override bool Equals(object obj) => obj is Locale l && l.tag == tag;
         public override int GetHashCode() => tag.GetHashCode();
     }

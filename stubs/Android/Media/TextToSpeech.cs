@@ -23,7 +23,7 @@ namespace Android.Speech.Tts
         public static OperationResult EngineStatus { get; set; } = OperationResult.Success;
 
         readonly object gate = new object();
-        readonly bool ready;
+        bool ready;
         int flushes;
         Task queue = Task.CompletedTask;
         UtteranceProgressListener listener;
@@ -34,6 +34,8 @@ namespace Android.Speech.Tts
             ready = status == OperationResult.Success;
             Task.Run(() => listener?.OnInit(status));
         }
+
+        public void Shutdown() => ready = false;
 
         public OperationResult SetOnUtteranceProgressListener(UtteranceProgressListener listener) { this.listener = listener; return OperationResult.Success; }
 
