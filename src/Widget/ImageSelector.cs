@@ -55,8 +55,10 @@ namespace Universal.Android.Widget
                 }
                 mRows.Clear();
                 mColumnCount = value;
-                for (var i = 0; i < items.Count; i++)
+                for (Int32 i = 0; i < items.Count; i++)
+                {
                     PlaceGridItem(items[i], i);
+                }
             }
         }
         public IEnumerable<Bitmap> Images => mImageData.Select(x => x.image);
