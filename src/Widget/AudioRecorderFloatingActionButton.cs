@@ -74,10 +74,9 @@ namespace Universal.Android.Widget
                 }
                 else
                 {
+                    // StopRecording waits for the recording task to dispose its writer, which
+                    // finishes the WAV in mAudioOutputStream; the payload is that whole file.
                     StopRecording();
-                    // Waits for the recording task to dispose its writer, which finishes the WAV
-                    // in mAudioOutputStream; the payload is that whole file.
-                    Task.WaitAny(mRecordingTask);
                     AudioRecorded?.Invoke(this, new AudioRecordedEventArgs(mAudioOutputStream.ToArray()));
                 }
             };
